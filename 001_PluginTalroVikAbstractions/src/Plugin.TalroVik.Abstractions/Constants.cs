@@ -1,0 +1,9 @@
+namespace Plugin.TalroVik.Abstractions
+{
+    public enum BgateDeviceId
+    {
+        COMMAND = 0x00,
+        LOCAL_PRINTER = 0x0A,
+        PNP_COMMAND = 0xFF,
+    }
+}

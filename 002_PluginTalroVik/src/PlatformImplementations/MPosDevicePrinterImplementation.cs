@@ -2,14 +2,11 @@ using System;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Threading.Tasks;
-using Windows.Devices.PointOfService;
-using Windows.Devices.PointOfService.Provider;
 using Windows.Foundation;
 using System.Text;
 using Microsoft.UI.Xaml.Media.Imaging;
 using Windows.Graphics.Imaging;
 using Windows.Storage;
-using Windows.Security.Cryptography;
 using Plugin.TalroVik.Abstractions;
 using System.Runtime.InteropServices;
 
@@ -470,7 +467,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation cutPaper : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation cutPaper : END");
-                return MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] commandToWrite = new byte[4] { MPosCmd.CMND_KEYW, MPosCmd.CMND_CUT_PAPER, 0x00, 0x00, };
@@ -507,9 +504,9 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (writtenBytes == commandToWrite.Length)
             {
-                return MPosResultCode.MPOS_OK;
+                return MPosResult.MPOS_OK;
             }
-            return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+            return MPosResult.MPOS_FAIL_STANDARD_ERROR;
         }
 
         public async Task<int> asbEnable(bool enable)
@@ -520,7 +517,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation asbEnable : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
-                return MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] commandToWrite = new byte[3] { MPosCmd.CMND_GS, MPosCmd.CMND_ENABLE_ASB, MPosCmd.CMND_ASB_DEFAULT, };
@@ -535,17 +532,17 @@ namespace Plugin.TalroVik.PlatformImplementations
                     _AsbEnable = false;
                     MPosDebug.WriteLine("PrinterImplementation asbEnable : failed to write ASB-Enable data");
                     MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
-                    return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+                    return MPosResult.MPOS_FAIL_STANDARD_ERROR;
                 }
                 fireStatusUpdateEvent(_lastStatus, true);
             }
             MPosDebug.WriteLine("PrinterImplementation asbEnable : END");
-            return MPosResultCode.MPOS_OK;
+            return MPosResult.MPOS_OK;
         }
 
         public async Task<uint> checkBattStatus()
         {
-            uint status = (uint)MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+            uint status = (uint)MPosResult.MPOS_FAIL_STANDARD_ERROR;
             byte[] readData = null;
 
             MPosDebug.WriteLine("PrinterImplementation checkBattStatus : START");
@@ -612,7 +609,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (indexStart == -1)
             {
                 MPosDebug.WriteLine("0x37, 0x45 not found. indexStart : " + indexStart);
-                return (uint)MPosResultCode.MPOS_OK;
+                return (uint)MPosResult.MPOS_OK;
             }           
 
             if (readData[indexStart] == 0x37)
@@ -673,7 +670,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation openDrawer : MPosResult.MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation openDrawer : END");
-                return MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] commandToWrite = new byte[5] { MPosCmd.CMND_ESC, MPosCmd.CMND_OPEN_DRAWER, (byte)pinNumber , (byte)onTimePulse , (byte)offTimePulse, };
@@ -685,9 +682,9 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (writtenBytes == commandToWrite.Length)
             {
-                return MPosResultCode.MPOS_OK;
+                return MPosResult.MPOS_OK;
             }
-            return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+            return MPosResult.MPOS_FAIL_STANDARD_ERROR;
         }
 
         public async Task<int> getModelName(Action<String> modelDelegate)
@@ -697,7 +694,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation getModelName : MPosResult.MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation getModelName : END");
-                return MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] commandToWrite = new byte[9] {
@@ -729,17 +726,17 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("PrinterImplementation getModelName : ex = " + ex.Message);
-                    return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+                    return MPosResult.MPOS_FAIL_STANDARD_ERROR;
                 }
 
             }
             MPosDebug.WriteLine("PrinterImplementation getModelName : END");
             if (string.IsNullOrEmpty(_ModelName))
             {
-                return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+                return MPosResult.MPOS_FAIL_STANDARD_ERROR;
             }
             modelDelegate?.Invoke(_ModelName);
-            return MPosResultCode.MPOS_OK;
+            return MPosResult.MPOS_OK;
         }
         public async Task<int> getFirmwareVersion(Action<String> versionDelegate)
         {
@@ -749,7 +746,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation getFirmwareVersion : MPosResult.MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation getFirmwareVersion : END");
-                return MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] commandToWrite = new byte[6] {
@@ -774,21 +771,21 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation getFirmwareVersion : END");
             if (string.IsNullOrEmpty(_FirmwareVersion))
             {
-                return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+                return MPosResult.MPOS_FAIL_STANDARD_ERROR;
             }
             versionDelegate?.Invoke(_FirmwareVersion);
 
-            return MPosResultCode.MPOS_OK;
+            return MPosResult.MPOS_OK;
         }
 
         public async Task<int> getPrintBufferSize(Action<int> bufferSizeDelegate)
         {
-            return MPosResultCode.MPOS_FAIL_SETTING_ERROR;
+            return MPosResult.MPOS_FAIL_SETTING_ERROR;
         }
 
         public async Task<int> clearPrintBuffer(Action<int> clearBufferResultDelegate)
         {
-            return MPosResultCode.MPOS_FAIL_SETTING_ERROR;
+            return MPosResult.MPOS_FAIL_SETTING_ERROR;
         }
         public async Task<int> getCodePageName(Action<String> cpNameDelegate)
         {
@@ -798,7 +795,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation getCodePageName : MPosResult.MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation getCodePageName : END");
-                return MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] commandToWrite = new byte[] {
@@ -823,11 +820,11 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation getCodePageName : END");
             if (string.IsNullOrEmpty(_CodePageName))
             {
-                return MPosResultCode.MPOS_FAIL_STANDARD_ERROR;
+                return MPosResult.MPOS_FAIL_STANDARD_ERROR;
             }
             cpNameDelegate?.Invoke(_CodePageName);
 
-            return MPosResultCode.MPOS_OK;
+            return MPosResult.MPOS_OK;
         }
     }
 }

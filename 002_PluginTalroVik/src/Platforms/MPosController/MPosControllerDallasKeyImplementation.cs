@@ -277,7 +277,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine($"DallasKeyImplementation onConnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine($"DallasKeyImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)BGateDeviceStatus.BGATE_DEVICE_ONLINE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.BGATE_DEVICE_ONLINE);
         }
         /// <summary>
         /// On Device Disconnected
@@ -290,7 +290,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine($"DallasKeyImplementation onDisconnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine($"DallasKeyImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)BGateDeviceStatus.BGATE_DEVICE_OFFLINE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.BGATE_DEVICE_OFFLINE);
         }
         /// <summary>
         /// On Data Read Event. Read data should be filtered by device ID.
@@ -322,11 +322,11 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             if (devList.Any(x => x == DeviceID) == true)
             {
-                statusUpdateEvent?.Invoke((uint)BGateDeviceStatus.BGATE_DEVICE_ONLINE);
+                statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.BGATE_DEVICE_ONLINE);
             }
             else
             {
-                statusUpdateEvent?.Invoke((uint)BGateDeviceStatus.BGATE_DEVICE_OFFLINE);
+                statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.BGATE_DEVICE_OFFLINE);
             }
         }
     }

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.ObjectModel;
+using System.Net;
+using System.Text;
 using System.Net.Sockets;
-using Microsoft.UI.Xaml;
 using Plugin.TalroVik.Abstractions;
 
 namespace Plugin.TalroVik.PlatformImplementations
@@ -197,6 +199,92 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 SystemName = null;
             }
+        }
+    }
+    /// <summary>
+    /// Network device discovery: a request sent by UDP to the discovery address (setting
+    /// TALROVIK_DISCOVERY_ADDRESS, broadcast by default) and port (TALROVIK_DISCOVERY_PORT), then every
+    /// reply until the timeout, read as an Ethernet record (IF_TYPE_USB) or a WiFi record (IF_TYPE_TCPIP).
+    /// </summary>
+    class MPosNetworkDeviceDiscovery
+    {
+        public static ObservableCollection<MposConnectionInformation> networkDeviceCollection { get; } = new ObservableCollection<MposConnectionInformation>();
+
+        private readonly MPosInterfaceType _InterfaceType;
+        private readonly int _Timeout;
+
+        public MPosNetworkDeviceDiscovery(MPosInterfaceType interfaceType, int timeout)
+        {
+            _InterfaceType = interfaceType;
+            _Timeout = timeout;
+        }
+
+        /// <summary>
+        /// The request: "MPOSFIND" and the record kind (0x01 Ethernet, 0x02 WiFi).
+        /// </summary>
+        public async Task startDiscover()
+        {
+            networkDeviceCollection.Clear();
+
+            string address = Environment.GetEnvironmentVariable("TALROVIK_DISCOVERY_ADDRESS") ?? IPAddress.Broadcast.ToString();
+            int port = int.Parse(Environment.GetEnvironmentVariable("TALROVIK_DISCOVERY_PORT") ?? "9000");
+            byte[] request = MPosByteArrayHelper.concat(new byte[][] { Encoding.ASCII.GetBytes("MPOSFIND"), new byte[] { (byte)(_InterfaceType == MPosInterfaceType.IF_TYPE_USB ? 0x01 : 0x02) } });
+
+            using (var udp = new UdpClient(AddressFamily.InterNetwork) { EnableBroadcast = true })
+            using (var cts = new CancellationTokenSource(_Timeout * 1000))
+            {
+                await udp.SendAsync(request, request.Length, address, port);
+                try
+                {
+                    while (true)
+                    {
+                        var reply = await udp.ReceiveAsync(cts.Token);
+                        addDevice(reply.Buffer);
+                    }
+                }
+                catch (OperationCanceledException)
+                {
+                }
+                catch (SocketException ex)
+                {
+                    MPosDebug.WriteLine("MPosNetworkDeviceDiscovery startDiscover : ex = " + ex.Message);
+                }
+            }
+        }
+
+        private void addDevice(byte[] data)
+        {
+            byte[] mac, ip, port, systemName = null;
+            if (_InterfaceType == MPosInterfaceType.IF_TYPE_USB)
+            {
+                var info = new MPosEthernetInfo(data);
+                (mac, ip, port) = (info.MacAddr, info.Ip, info.Port);
+            }
+            else
+            {
+                var info = new MPosWifiInfo(data);
+                (mac, ip, port, systemName) = (info.MacAddr, info.Ip, info.Port, info.SystemName);
+            }
+            if (mac == null)
+            {
+                return;
+            }
+
+            string macAddress = BitConverter.ToString(mac).Replace("-", ":");
+            if (networkDeviceCollection.Any(x => x.MacAddress == macAddress))
+            {
+                return;
+            }
+
+            string ipAddress = new IPAddress(ip).ToString();
+            networkDeviceCollection.Add(new MposConnectionInformation
+            {
+                IntefaceType = _InterfaceType,
+                Name = systemName != null ? Encoding.ASCII.GetString(systemName).TrimEnd('\0') : ipAddress,
+                MacAddress = macAddress,
+                IpAddress = ipAddress,
+                PortNumber = (port[0] * 256 + port[1]).ToString(),
+            });
         }
     }
 }

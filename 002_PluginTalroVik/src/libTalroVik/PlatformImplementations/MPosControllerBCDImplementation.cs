@@ -3,7 +3,6 @@ using Windows.Storage;
 using Windows.Storage.Streams;
 using Windows.Graphics.Imaging;
 using System.Threading.Tasks;
-using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Media.Imaging;
 using Plugin.TalroVik.Abstractions;
 using System.Collections.Generic;
@@ -44,13 +43,13 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (IsOpen == true) {
                 MPosDebug.WriteLine("BCDImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("BCDImplementation openService : END");
-                return (int)MPosResultCode.MPOS_ALREADY_OPEN;
+                return (int)MPosResult.MPOS_ALREADY_OPEN;
             }
             return await openService(DeviceID, timeout);
         }
 
         public async Task<int> openService(int deviceId = 0, uint timeout = 5) {
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             MPosDebug.WriteLine("BCDImplementation openService : START");
             MPosDebug.WriteLine("BCDImplementation openService : ConnectionString = " + _ConnectionString);
@@ -60,7 +59,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (_MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine("BCDImplementation openService : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_EXIST;
+                return (int)MPosResult.MPOS_FAIL_NO_EXIST;
             }
 
             try {
@@ -85,13 +84,13 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (IsOpen == false) {
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                ret = (int)MPosResultCode.MPOS_FAIL_NO_EXIST;
+                ret = (int)MPosResult.MPOS_FAIL_NO_EXIST;
             }
             else {
-                ret = (int)MPosResultCode.MPOS_SUCCESS;
+                ret = (int)MPosResult.MPOS_SUCCESS;
             }
 
-            if (CommandMode == MPosCommandMode.MPOS_CM_POS_COMMAND && ret == (int)MPosResultCode.MPOS_SUCCESS) {
+            if (CommandMode == MPosCommandMode.MPOS_CM_POS_COMMAND && ret == (int)MPosResult.MPOS_SUCCESS) {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
 
@@ -100,7 +99,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
         }
 
         public async Task<int> closeService(uint closeTimeout = 0) {
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             MPosDebug.WriteLine("BCDImplementation closeService : START");
 
@@ -138,7 +137,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             CommandMode = (MPosCommandMode)commandMode;
 
             MPosDebug.WriteLine("ScannerImplementation selectCommandMode : END");
-            return (int)MPosResultCode.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
 
         public int selectInterface(int interfaceType, String address) {
@@ -150,16 +149,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 _ConnectionString = address;
                 MPosDebug.WriteLine("BCDImplementation selectInterface : _ConnectionString = " + _ConnectionString);
                 MPosDebug.WriteLine("BCDImplementation selectInterface : END");
-                return (int)MPosResultCode.MPOS_SUCCESS;
+                return (int)MPosResult.MPOS_SUCCESS;
             }
 
             MPosDebug.WriteLine("BCDImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             MPosDebug.WriteLine("BCDImplementation selectInterface : END");
-            return (int)MPosResultCode.MPOS_FAIL_INVALID_PARAMETER;
+            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
 
         public async Task<int> setTransaction(int transactionMode) {
-            return (int)MPosResultCode.MPOS_NO_SUPPORT;
+            return (int)MPosResult.MPOS_NO_SUPPORT;
         }
 
         public async Task<int> directIO(byte[] data) {
@@ -168,7 +167,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("BCDImplementation directIO : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int writelen = 0;
@@ -181,9 +180,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
 
             MPosDebug.WriteLine("BCDImplementation directIO : END");
             if (writelen <= 0) {
-                return (int)MPosResultCode.MPOS_FAIL_WRITE;
+                return (int)MPosResult.MPOS_FAIL_WRITE;
             }
-            return (int)MPosResultCode.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> displayString(string data, int codePage, int internationalCharacterSet, int line) {
@@ -192,7 +191,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation displayString : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation displayString : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             List<byte> writeData = new List<byte>();
@@ -204,14 +203,14 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 writeData.AddRange(textData);
             }
 
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             if (writeData.Count > 0) {
                 int writelen = await _MPosConnection.writeAsync(DeviceID, writeData.ToArray(), true, true);
                 MPosDebug.WriteLine("BCDImplementation displayString : written bytes = " + writelen.ToString());
 
                 if (writelen <= 0) {
-                    ret = (int)MPosResultCode.MPOS_FAIL_WRITE;
+                    ret = (int)MPosResult.MPOS_FAIL_WRITE;
                 }
             }
 
@@ -273,19 +272,19 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation storeImage : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("BCDImplementation storeImage : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (width == 0) {
                 MPosDebug.WriteLine("BCDImplementation storeImage : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("BCDImplementation storeImage : END");
-                return (int)MPosResultCode.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if(platformImage as BitmapImage == null && platformImage as WriteableBitmap == null) {
                 MPosDebug.WriteLine("BCDImplementation storeImage : Type not supported");
                 MPosDebug.WriteLine("BCDImplementation storeImage : END");
-                return (int)MPosResultCode.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             int writtenBytes = 0;
@@ -308,9 +307,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
 
             MPosDebug.WriteLine("BCDImplementation storeImage : END");
             if (imgData == null || writtenBytes != imgData.Length) {
-                return (int)MPosResultCode.MPOS_FAIL_WRITE;
+                return (int)MPosResult.MPOS_FAIL_WRITE;
             }
-            return (int)MPosResultCode.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> storeImageFile(string filePath, int width, int imageNumber) {
@@ -321,7 +320,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("BCDImplementation storeImageFile : filePath = " + filePath);
             MPosDebug.WriteLine("BCDImplementation storeImageFile : width = " + width.ToString());
@@ -347,10 +346,10 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (width == 0) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
-                return (int)MPosResultCode.MPOS_FAIL_INVALID_PARAMETER;
+                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
-            int wb = (int)MPosResultCode.MPOS_FAIL_WRITE;
+            int wb = (int)MPosResult.MPOS_FAIL_WRITE;
             int writtenBytes = 0;
             byte[] imgData = null;
 
@@ -378,9 +377,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 }
 
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : written bytes = " + writtenBytes.ToString());
-                wb = (int)MPosResultCode.MPOS_SUCCESS;
+                wb = (int)MPosResult.MPOS_SUCCESS;
                 if (imgData == null || writtenBytes != imgData.Length) {
-                    wb = (int)MPosResultCode.MPOS_FAIL_WRITE;
+                    wb = (int)MPosResult.MPOS_FAIL_WRITE;
                 }
             } catch (Exception ex) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : Exception Code = 0x" + ex.HResult.ToString("X2"));
@@ -388,12 +387,12 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
 
                 if ( ex.HResult == unchecked((int)0x80070005)) {
-                    wb = (int)MPosResultCode.MPOS_FAIL_UNAUTHORIZED;
+                    wb = (int)MPosResult.MPOS_FAIL_UNAUTHORIZED;
                     MPosDebug.WriteLine("BCDImplementation storeImageFile : UnauthorizedAccessException");
                 }
                 if (ex.HResult == unchecked((int)0x80070002)) {
                     MPosDebug.WriteLine("BCDImplementation storeImageFile : FileNotFoundException");
-                    wb = (int)MPosResultCode.MPOS_FAIL_NO_EXIST;
+                    wb = (int)MPosResult.MPOS_FAIL_NO_EXIST;
 
                 }
             }
@@ -408,21 +407,21 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation displayImage : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation displayImage : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             List<byte> writeData = new List<byte>();
 
             writeData.AddRange(getImageDisplayCmd(imageNumber, xPos, yPos));
 
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             if (writeData.Count > 0) {
                 int writelen = await _MPosConnection.writeAsync(DeviceID, writeData.ToArray(), true, true);
                 MPosDebug.WriteLine("BCDImplementation displayImage : written bytes = " + writelen.ToString());
 
                 if (writelen <= 0) {
-                    ret = (int)MPosResultCode.MPOS_FAIL_WRITE;
+                    ret = (int)MPosResult.MPOS_FAIL_WRITE;
                 }
             }
 
@@ -435,16 +434,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation clearImage : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation clearImage : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             int writelen = await _MPosConnection.writeAsync(DeviceID, getClearImageCmd(imageNumber), true, true);
             MPosDebug.WriteLine("BCDImplementation clearImage : written bytes = " + writelen.ToString());
 
             if (writelen <= 0) {
-                ret = (int)MPosResultCode.MPOS_FAIL_WRITE;
+                ret = (int)MPosResult.MPOS_FAIL_WRITE;
             }
 
             MPosDebug.WriteLine("BCDImplementation clearImage : END");
@@ -457,16 +456,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation showCursor : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation showCursor : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             int writelen = await _MPosConnection.writeAsync(DeviceID, getShowCursorCmd(cursor), true, true);
             MPosDebug.WriteLine("BCDImplementation showCursor : written bytes = " + writelen.ToString());
 
             if (writelen <= 0) {
-                ret = (int)MPosResultCode.MPOS_FAIL_WRITE;
+                ret = (int)MPosResult.MPOS_FAIL_WRITE;
             }
 
             MPosDebug.WriteLine("BCDImplementation showCursor : END");
@@ -479,16 +478,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation clearScreen : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation clearScreen : END");
-                return (int)MPosResultCode.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            int ret = (int)MPosResultCode.MPOS_SUCCESS;
+            int ret = (int)MPosResult.MPOS_SUCCESS;
 
             int writelen = await _MPosConnection.writeAsync(DeviceID, getClearScreenCmd(), true, true);
             MPosDebug.WriteLine("BCDImplementation clearScreen : written bytes = " + writelen.ToString());
 
             if (writelen <= 0) {
-                ret = (int)MPosResultCode.MPOS_FAIL_WRITE;
+                ret = (int)MPosResult.MPOS_FAIL_WRITE;
             }
 
             MPosDebug.WriteLine("BCDImplementation clearScreen : END");
@@ -522,7 +521,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             }
 
             MPosDebug.WriteLine("BCDImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STS_DEVICE_ON_LINE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STS_DEVICE_ON_LINE);
         }
 
         private void onDisconnectedEvent() {
@@ -533,7 +532,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             }
 
             MPosDebug.WriteLine("BCDImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STS_DEVICE_OFF_LINE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STS_DEVICE_OFF_LINE);
         }
 
         private void onDataReadEvent(int deviceId, byte[] data) {
@@ -559,10 +558,10 @@ namespace Plugin.TalroVik.PlatformImplementations {
         /// <param name="devList">디바이스 리스트; 현재 연결되어 수신된 디바이스 리스트</param>
         private void onDeviceListUpdateEvent(int[] devList) {
             if (devList.Any(x => x == DeviceID) == false) {
-                statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STS_DEVICE_OFF_LINE);
+                statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STS_DEVICE_OFF_LINE);
                 return;
             }
-            statusUpdateEvent?.Invoke((uint)MPosStatus.MPOS_STS_DEVICE_ON_LINE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STS_DEVICE_ON_LINE);
         }
 
         #region PRIVATE METHODS

@@ -199,7 +199,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MSRImplementation directIO : data.Length = " + data.Length.ToString());
 
-                writtenLength = await _MPosConnection.writeAsync((int)DeviceID, data, utf8Convert: false, endpoint: true, 3000);
+                writtenLength = await _MPosConnection.writeAsync((int)DeviceID, data, storeData: false, addHeader: true, 3000);
 
                 MPosDebug.WriteLine("MSRImplementation directIO : written bytes = " + writtenLength.ToString());
             }

@@ -9,6 +9,7 @@ namespace Plugin.TalroVik.PlatformImplementations
     internal partial class MPosDevicePrinterImplementation : Abstractions.MPosControllerPrinter, Abstractions.MPosControllerDevices
     {
         string _DebugId;
+        const uint TIMEOUT_3000 = 3000;
         uint _lastStatus = 0;
 
         public Abstractions.MPosDeviceType DeviceType { get; private set; }

@@ -43,7 +43,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("RFIDImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("RFIDImplementation openService : END");
-                return (int)MPosFunctionResult.MPOS_ALREADY_OPEN;
+                return (int)MPosResult.MPOS_ALREADY_OPEN;
             }
             return await openService(DeviceID, timeout);
         }
@@ -60,7 +60,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("RFIDImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine("RFIDImplementation openService : END");
-                return (int)MPosFunctionResult.MPOS_FAIL_FAILURE;
+                return (int)MPosResult.MPOS_FAIL_FAILURE;
             }
             try
             {
@@ -86,14 +86,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                ret = (int)MPosFunctionResult.MPOS_FAIL_FAILURE;
+                ret = (int)MPosResult.MPOS_FAIL_FAILURE;
             }
             else
             {
-                ret = (int)MPosFunctionResult.MPOS_SUCCESS;
+                ret = (int)MPosResult.MPOS_SUCCESS;
             }
 
-            if (CommandMode == MPosCommandMode.MPOSCOMMANDMODE_SLAVE && ret == (int)MPosFunctionResult.MPOS_SUCCESS)
+            if (CommandMode == MPosCommandMode.MPOSCOMMANDMODE_SLAVE && ret == (int)MPosResult.MPOS_SUCCESS)
             {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
@@ -122,7 +122,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection = null;
             }
             MPosDebug.WriteLine("RFIDImplementation closeService : END");
-            return (int)MPosFunctionResult.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
 
         public bool isOpen()
@@ -136,7 +136,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("RFIDImplementation selectCommandMode : commandMode = " + commandMode.ToString());
             CommandMode = (MPosCommandMode)commandMode;
             MPosDebug.WriteLine("RFIDImplementation selectCommandMode : END");
-            return (int)MPosFunctionResult.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
 
         public int selectInterface(int interfaceType, string address)
@@ -149,16 +149,16 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _ConnectionString = address;
                 MPosDebug.WriteLine("RFIDImplementation selectInterface : _ConnectionString = " + _ConnectionString);
                 MPosDebug.WriteLine("RFIDImplementation selectInterface : END");
-                return (int)MPosFunctionResult.MPOS_SUCCESS;
+                return (int)MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("RFIDImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             MPosDebug.WriteLine("RFIDImplementation selectInterface : END");
-            return (int)MPosFunctionResult.MPOS_FAIL_INVALID_PARAMETER;
+            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
 
         public async Task<int> setTransaction(int transactionMode)
         {
-            return (int)MPosFunctionResult.MPOS_FAIL_NO_SUPPORT;
+            return (int)MPosResult.MPOS_FAIL_NO_SUPPORT;
         }
 
         public async Task<int> directIO(byte[] data)
@@ -169,7 +169,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("RFIDImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("RFIDImplementation directIO : END");
-                return (int)MPosFunctionResult.MPOS_FAIL_NO_OPEN;
+                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int count = 0;
@@ -187,10 +187,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (count <= 0)
             {
-                return (int)MPosFunctionResult.MPOS_FAIL_HARDWARE_ERROR;
+                return (int)MPosResult.MPOS_FAIL_HARDWARE_ERROR;
             }
 
-            return (int)MPosFunctionResult.MPOS_SUCCESS;
+            return (int)MPosResult.MPOS_SUCCESS;
         }
 
         public event Action<byte[]> dataEvent;
@@ -225,7 +225,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             MPosDebug.WriteLine("RFIDImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((int)MPosControllerStatus.STS_IDLE);
+            statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_IDLE);
         }
 
         private void onDisconnectedEvent()
@@ -238,7 +238,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine("RFIDImplementation onDisconnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine("RFIDImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((int)MPosControllerStatus.STS_OFFLINE);
+            statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_OFFLINE);
         }
 
         private void onDataReadEvent(int deviceId, byte[] data)
@@ -266,10 +266,10 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             if (!devList.Any(x => x == DeviceID))
             {
-                statusUpdateEvent?.Invoke((int)MPosControllerStatus.STS_OFFLINE);
+                statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_OFFLINE);
                 return;
             }
-            statusUpdateEvent?.Invoke((int)MPosControllerStatus.STS_IDLE);
+            statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_IDLE);
         }
 
         #endregion

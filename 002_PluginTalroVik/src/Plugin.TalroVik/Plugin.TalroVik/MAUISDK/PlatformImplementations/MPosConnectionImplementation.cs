@@ -1,10 +1,8 @@
 using Plugin.TalroVik.Abstractions;
 using System.Net.Sockets;
-using Windows.System;
 using Windows.Networking;
 using Windows.Networking.Sockets;
 using Windows.Storage.Streams;
-using Windows.Networking.Connectivity;
 using Windows.Devices.Bluetooth;
 using Windows.Devices.Enumeration;
 using Windows.Devices.Bluetooth.Rfcomm;
@@ -541,7 +539,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     else
                     {
 
-                        int writeCnt = data.Length;
+                        int writeCnt = cmdToWrite.Length;
                         int uHigh = writeCnt / (256 * 256 * 256);
                         int uBuf = writeCnt % (256 * 256 * 256);
                         int uMiddle = uBuf / (256 * 256);
@@ -551,7 +549,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                         byte[] header = { 0x08, 0x7E, 0x64, (byte)deviceId, (byte)uLowest, (byte)uLow, (byte)uMiddle, (byte)uHigh };
 
-                        cmdToWrite = MPosByteArrayHelper.concat(new byte[][] { header, data });
+                        cmdToWrite = MPosByteArrayHelper.concat(new byte[][] { header, cmdToWrite });
                     }
                 }
 
@@ -574,10 +572,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                             MPosDebug.WriteLine("ConnectionImplementation writeSocketAsync : writtenBytes = " + writeCount.ToString(), _DebugId);
 
-                            // the header added in BGATEWAY mode is 22 bytes.
-                            if (addHeader && _CommandMode == MPosCommandMode.BGATEWAY && writeCount == cmdToWrite.Length)
+                            // the header added in BGATEWAY mode is 22 bytes, in direct mode 8.
+                            if (addHeader && deviceId < 255 && writeCount == cmdToWrite.Length)
                             {
-                                writeCount = writeCount - 22;
+                                writeCount = writeCount - (_CommandMode == MPosCommandMode.BGATEWAY ? 22 : 8);
                             }
                         }
                         catch (Exception e)
@@ -661,12 +659,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (await waitForDeviceIdToBeAdded(timeout) > 0)
             {
-                if (deviceType is MPosDeviceLabelPrinterImplementation)
-                {
-                    startIndex = 1;
-                    endIndex = 10;
-                }
-                else if (deviceType is MPosDevicePrinterImplementation)
+                if (deviceType is MPosDevicePrinterImplementation)
                 {
                     startIndex = 10;
                     endIndex = 20;
@@ -708,14 +701,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (await waitForDeviceIdToBeAdded(timeout) > 0)
             {
-                if (deviceId >= 1 && deviceId <= 9)
-                {
-                    MPosDebug.WriteLine("ConnectionImplementation isAvailableDeviceId : Label Printer, deviceId = " + deviceId.ToString(), _DebugId);
-
-                    var printer = deviceType as MPosDeviceLabelPrinterImplementation;
-                    result = printer != null ? _DeviceIdList.Any(x => x == deviceId) : false;
-                }
-                else if (deviceId >= 10 && deviceId <= 19)
+                if (deviceId >= 10 && deviceId <= 19)
                 {
                     MPosDebug.WriteLine("ConnectionImplementation isAvailableDeviceId : POS Printer, deviceId = " + deviceId.ToString(), _DebugId);
 

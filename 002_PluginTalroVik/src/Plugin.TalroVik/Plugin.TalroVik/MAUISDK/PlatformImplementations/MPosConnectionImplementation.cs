@@ -23,11 +23,11 @@ namespace Plugin.TalroVik.PlatformImplementations
 
         private List<int> _DeviceIdList = new List<int>();
 
-        private static event Action<int[]> _DevListUpdateEvent = null;
-        private static event Action<int, byte[]> _StatusUpdateEvent = null;
-        private static event Action<int, byte[]> _DataEvent = null;
-        private static event Action _DisconnectedEvent = null;
-        private static event Action _ConnectedEvent = null;
+        private event Action<int[]> _DevListUpdateEvent = null;
+        private event Action<int, byte[]> _StatusUpdateEvent = null;
+        private event Action<int, byte[]> _DataEvent = null;
+        private event Action _DisconnectedEvent = null;
+        private event Action _ConnectedEvent = null;
 
         public MPosCommandMode _CommandMode { get; set; }
 
@@ -41,8 +41,8 @@ namespace Plugin.TalroVik.PlatformImplementations
         public bool _PageModeInOut { get; set; } = false;
         public bool _TransactionModeInOut { get; set; } = false;
 
-        static Task _StatusEventTask = null;
-        static CancellationTokenSource _StatusEventCts = null;
+        Task _StatusEventTask = null;
+        CancellationTokenSource _StatusEventCts = null;
 
         public MPosConnectionImplementation(MPosInterfaceType connectionType, string connectionInfo, int commandMode)
         {

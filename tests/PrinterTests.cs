@@ -135,5 +135,162 @@ namespace Plugin.TalroVik.Tests
             Assert.Equal(new byte[] { 0x1D, 0x28, 0x6B, 0x03, 0x00, 0x3D, 0x43, 0x03, 0x1B, 0x61, 0x00 }, rest.Skip(70).Take(11));
             await printer.closeService();
         }
-    }
+    
+        [Fact]
+        public async Task PageModeHoldsThePageUntilItEnds()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+
+            Assert.Equal(MPosResult.MPOS_FAIL, await printer.printLine(0, 0, 10, 10, 1));
+            Assert.Equal(0, await printer.setPagemode((int)MPosPageMode.MPOS_PAGE_MODE_IN));
+            Assert.Equal(0, printer.setPagemodePrintArea(0, 0, 300, 256));
+            Assert.Equal(0, printer.setPagemodeDirection((int)MPosPageModeDirection.MPOS_PMD_ROTATE_90));
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_PARAMETER, printer.setPagemodeDirection(7));
+            Assert.Equal(0, printer.setPagemodePosition(10, 20));
+            Assert.Equal(0, await printer.printLine(1, 2, 300, 4, 20));
+            Assert.Equal(0, await printer.printBox(0, 0, 5, 6, 1));
+            await Task.Delay(200);
+            Assert.Empty(peer.To(10));
+
+            Assert.Equal(0, await printer.setPagemode((int)MPosPageMode.MPOS_PAGE_MODE_OUT));
+
+            byte[] page = { 0x1B, 0x4C, 0x1B, 0x57, 0x00, 0x00, 0x00, 0x00, 0x2C, 0x01, 0x00, 0x01, 0x1B, 0x54, 0x01, 0x1B, 0x24, 0x0A, 0x00, 0x1D, 0x24, 0x28, 0x00,
+                0x1C, 0x44, 0x4C, 0x49, 0x4E, 0x45, 0x01, 0x00, 0x02, 0x00, 0x2C, 0x01, 0x04, 0x00, 0x10,
+                0x1C, 0x44, 0x42, 0x4F, 0x58, 0x00, 0x00, 0x00, 0x00, 0x05, 0x00, 0x06, 0x00, 0x01, 0x0C };
+            Assert.Equal(page, await sent(peer, page.Length));
+            Assert.Single(Peer.DirectFrames(peer.Received));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task TransactionSendsHeldOutputWhenItEnds()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+
+            Assert.Equal(0, await printer.setTransaction((int)MPosTransactionMode.MPOS_TRANSACTION_IN));
+            Assert.Equal(0, await printer.printText(new byte[] { 0x41 }, null));
+            Assert.Equal(0, await printer.cutPaper(false, false));
+            await Task.Delay(200);
+            Assert.Empty(peer.To(10));
+
+            Assert.Equal(0, await printer.setTransaction((int)MPosTransactionMode.MPOS_TRANSACTION_OUT));
+            Assert.Equal(new byte[] { 0x41, 0x1D, 0x56, 0x00, 0x00 }, await sent(peer, 5));
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_PARAMETER, await printer.setTransaction(5));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task CutsPaperAndOpensTheDrawer()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+
+            Assert.Equal(0, await printer.cutPaper(true, true));
+            Assert.Equal(0, await printer.cutPaper(true, false));
+            Assert.Equal(0, await printer.cutPaper(false, true));
+            Assert.Equal(0, await printer.cutPaper(false, false));
+            Assert.Equal(0, await printer.openDrawer(0, 25, 250));
+
+            Assert.Equal(new byte[] { 0x08, 0x56, 0x42, 0x00, 0x1D, 0x56, 0x41, 0x00, 0x08, 0x56, 0x01, 0x00, 0x1D, 0x56, 0x00, 0x00, 0x1B, 0x70, 0x00, 0x19, 0xFA }, await sent(peer, 21));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task StatusChangesReachTheStatusEvent()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+            var statuses = new List<uint>();
+            printer.statusUpdateEvent += statuses.Add;
+
+            Assert.Equal(0, await printer.asbEnable(true));
+            Assert.Equal(new byte[] { 0x1D, 0x61, 0x0F }, await sent(peer, 3));
+            peer.SetStatus(new byte[] { 0x10, 0x00, 0x0C, 0x00 });
+            await Peer.Until(() => statuses.Contains((uint)MPosPrinterStatus.MPOS_STATUS_PAPER_PRESENT_NEAR_END));
+            peer.SetStatus(new byte[] { 0x30, 0x20, 0x00, 0x00 });
+            uint coverOverheat = (uint)(MPosPrinterStatus.MPOS_STATUS_COVER_CLOSE | MPosPrinterStatus.MPOS_STATUS_OVERHEAT);
+            await Peer.Until(() => statuses.Contains(coverOverheat));
+            Assert.Equal(coverOverheat, await printer.checkPrinterStatus());
+
+            peer.CloseConnections();
+            await Peer.Until(() => statuses.Last() == (uint)MPosPrinterStatus.MPOS_STATUS_OFFLINE);
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task BatteryStatusComesFromTheDevice()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+
+            peer.BatteryLevel = 0x32;
+
+            Assert.Equal((uint)MPosPrinterStatus.MPOS_STATUS_BATT_MIDDLE, await printer.checkBattStatus());
+            Assert.Equal(new byte[] { 0x1D, 0x49, 0x62, 0x1D, 0x49, 0x42 }, peer.To(10));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task ReadsModelFirmwareAndCodePageNames()
+        {
+            using var peer = Peer.Start(false, "SRP-Q302");
+            var printer = await open(peer);
+            string model = null, firmware = null, codePage = null;
+
+            Assert.Equal(0, await printer.getModelName(x => model = x));
+            Assert.Equal(0, await printer.getFirmwareVersion(x => firmware = x));
+            Assert.Equal(0, await printer.getCodePageName(x => codePage = x));
+
+            Assert.Equal(("SRP-Q302", "V02.01", "PC437"), (model, firmware, codePage));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task CharacterSetsAreSentAndUnknownValuesRefused()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+
+            Assert.Equal(0, await printer.setCharacterset((int)MPosCodePage.MPOS_PAGE_PC866));
+            Assert.Equal(0, await printer.setCharacterset((int)MPosEastAsiaCodePage.MPOS_CODEPAGE_SHIFTJIS));
+            Assert.Equal(0, await printer.setInternationalCharacterset((int)MPosICS.Germany));
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_PARAMETER, await printer.setCharacterset(5000));
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_PARAMETER, await printer.setInternationalCharacterset(50));
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_TEXT_ENCODING, printer.setTextEncoding(5000));
+            Assert.Equal(0, printer.setTextEncoding((int)MPosUnicodeCodePage.MPOS_CODEPAGE_UTF8));
+            Assert.Equal(0, await printer.printText("é", null));
+
+            Assert.Equal(new byte[] { 0x1B, 0x74, 0x11, 0x1B, 0x74, 0x01, 0x1B, 0x52, 0x02, 0xC3, 0xA9 }, await sent(peer, 11));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task DirectIOSendsBytesUnchanged()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+
+            Assert.Equal(0, await printer.directIO(new byte[] { 0x10, 0x14, 0x01, 0x00, 0x05 }));
+
+            Assert.Equal(new byte[] { 0x10, 0x14, 0x01, 0x00, 0x05 }, await sent(peer, 5));
+            await printer.closeService();
+        }
+
+        [Fact]
+        public async Task PdfStaysBehindTheLicence()
+        {
+            using var peer = Peer.Start();
+            var printer = await open(peer);
+            string pdf = Path.GetTempFileName();
+
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_DEVICE, await printer.setPDFLicenseKey("ANY-KEY"));
+            Assert.Equal(MPosResult.MPOS_FAIL_INVALID_DEVICE, await printer.printPdfFile(pdf, 1, 1, 500, 1, 50, 1, 1));
+
+            await Task.Delay(200);
+            Assert.Empty(peer.To(10));
+            await printer.closeService();
+        }
+}
 }

@@ -42,6 +42,7 @@ namespace DeviceStandIn
         public int DiscoveryPort => _discovery == null ? 0 : ((IPEndPoint)_discovery.Client.LocalEndPoint).Port;
         public string FirmwareVersion { get; set; } = "V02.01";
         public string CodePageName { get; set; } = "PC437";
+        public byte BatteryLevel { get; set; } = 0x31;
 
         /// <summary>
         /// Every byte received so far, in order.
@@ -146,10 +147,10 @@ namespace DeviceStandIn
                     Log("disconnected");
                     return;
                 }
-                lock (_locker) { _received.Write(buffer, 0, count); }
                 Log("RX " + Convert.ToHexString(buffer, 0, count));
                 pending.AddRange(buffer.Take(count));
                 if (_bgate) parseBgate(pending); else parseDirect(pending);
+                lock (_locker) { _received.Write(buffer, 0, count); }
             }
         }
 
@@ -216,7 +217,7 @@ namespace DeviceStandIn
                 {
                     string answer = n switch { 0x43 => _model, 0x41 => FirmwareVersion, 0x45 => CodePageName, _ => null };
                     if (answer != null) sendPrinter(deviceId, concat(Encoding.ASCII.GetBytes(answer), new byte[] { 0x00 }));
-                    if (n == 0x62) sendPrinter(deviceId, new byte[] { 0x37, 0x45, 0x30, 0x00 });
+                    if (n == 0x62) sendPrinter(deviceId, new byte[] { 0x37, 0x45, BatteryLevel, 0x00 });
                 }
                 else if (command == 0x61)
                 {

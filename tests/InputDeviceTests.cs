@@ -129,7 +129,7 @@ namespace Plugin.TalroVik.Tests
         [InlineData(MPosDeviceType.TYPE_SCALE, MPosResult.MPOS_FAIL_NO_SUPPORT, typeof(NotImplementedException))]
         [InlineData(MPosDeviceType.TYPE_DALLAS_KEY, MPosResult.MPOS_FAIL_NO_SUPPORT, null)]
         [InlineData(MPosDeviceType.TYPE_HID, MPosResult.MPOS_FAIL_NO_SUPPORT, null)]
-        public async Task TransactionAndOccuredDataAnswerAsWritten(MPosDeviceType type, int transaction, Type occuredData)
+        public async Task TransactionAndOccuredDataAnswerAsWritten(MPosDeviceType type, int transaction, Type? occuredData)
         {
             var controller = MPosControllerUtil.CreateController((int)type, 40);
 

@@ -31,11 +31,7 @@ namespace Plugin.TalroVik.Tests
         [Fact]
         public async Task OpenFailsWhereNothingListens()
         {
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, "127.0.0.1:" + port, 0);
+            var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, Peer.DeadAddress(), 0);
 
             var started = DateTime.Now;
             Assert.False(await connection.openAsync(MPosDeviceType.TYPE_SCANNER, 2));

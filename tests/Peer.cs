@@ -17,6 +17,18 @@ namespace Plugin.TalroVik.Tests
 
         public static string Address(this Devices devices) => "127.0.0.1:" + devices.Port;
 
+        /// <summary>
+        /// A loopback address where nothing listens.
+        /// </summary>
+        public static string DeadAddress()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return "127.0.0.1:" + port;
+        }
+
         public static async Task Until(Func<bool> condition, int timeoutMs = 5000)
         {
             var deadline = DateTime.Now.AddMilliseconds(timeoutMs);

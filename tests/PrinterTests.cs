@@ -57,12 +57,8 @@ namespace Plugin.TalroVik.Tests
         [Fact]
         public async Task OpenFailsWhereNothingListensAndClosedPrinterAnswersNotOpen()
         {
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
             var printer = (MPosControllerPrinter)MPosControllerUtil.CreateController((int)MPosDeviceType.TYPE_PRINTER, 10);
-            printer.selectInterface((int)MPosInterfaceType.TYPE_ETHERNET, "127.0.0.1:" + port);
+            printer.selectInterface((int)MPosInterfaceType.TYPE_ETHERNET, Peer.DeadAddress());
 
             Assert.Equal(MPosResult.MPOS_FAIL_OPEN, await printer.openService(10, 1));
             var results = new[]

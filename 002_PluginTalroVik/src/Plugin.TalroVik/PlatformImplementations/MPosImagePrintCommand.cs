@@ -84,9 +84,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// </summary>
         public static byte[] getGSv0Cmd(byte[] pixels, uint width, uint height, uint brightness, int alignment, bool isDithering, int threshold)
         {
-            uint rowBytes = (width + 7) / 8;
-            byte[] header = { 0x1D, 0x76, 0x30, 0x00, (byte)(rowBytes % 256), (byte)(rowBytes / 256), (byte)(height % 256), (byte)(height / 256) };
-            return MPosByteArrayHelper.concat(new byte[][] { getAlignmentCmd(alignment), header, getRaster(pixels, width, height, brightness, isDithering, threshold) });
+            return MPosByteArrayHelper.concat(new byte[][] { getAlignmentCmd(alignment), getRasterHeader(0x30, width, height), getRaster(pixels, width, height, brightness, isDithering, threshold) });
         }
 
         /// <summary>
@@ -132,9 +130,16 @@ namespace Plugin.TalroVik.PlatformImplementations
 
         private static byte[] getCompressedRasterCmd(byte kind, uint width, uint height, int alignment, byte[] payload)
         {
+            return MPosByteArrayHelper.concat(new byte[][] { getAlignmentCmd(alignment), getRasterHeader(kind, width, height), BitConverter.GetBytes(payload.Length), payload });
+        }
+
+        /// <summary>
+        /// GS v kind 0 xL xH yL yH, x in bytes a row.
+        /// </summary>
+        private static byte[] getRasterHeader(byte kind, uint width, uint height)
+        {
             uint rowBytes = (width + 7) / 8;
-            byte[] header = { 0x1D, 0x76, kind, 0x00, (byte)(rowBytes % 256), (byte)(rowBytes / 256), (byte)(height % 256), (byte)(height / 256) };
-            return MPosByteArrayHelper.concat(new byte[][] { getAlignmentCmd(alignment), header, BitConverter.GetBytes(payload.Length), payload });
+            return new byte[] { 0x1D, 0x76, kind, 0x00, (byte)(rowBytes % 256), (byte)(rowBytes / 256), (byte)(height % 256), (byte)(height / 256) };
         }
 
         private static byte[] getAlignmentCmd(int alignment)

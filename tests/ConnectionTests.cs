@@ -117,6 +117,30 @@ namespace Plugin.TalroVik.Tests
         }
 
         [Fact]
+        public async Task FramesReadTogetherEachReachTheirDeviceInOrder()
+        {
+            using var peer = Peer.Start();
+            var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, peer.Address(), 0);
+            var data = new List<(int, byte[])>();
+            Action<int, byte[]> onData = (id, bytes) => data.Add((id, bytes));
+            connection.addDataReadEvent(onData);
+
+            try
+            {
+                Assert.True(await connection.openAsync(MPosDeviceType.TYPE_SCANNER, 3));
+                peer.SendData(40, new byte[] { 0x31 }, new byte[] { 0x32, 0x32 }, new byte[] { 0x33 });
+
+                await Peer.Until(() => data.Count == 3);
+                Assert.Equal(new[] { (40, new byte[] { 0x31 }), (40, new byte[] { 0x32, 0x32 }), (40, new byte[] { 0x33 }) }, data);
+            }
+            finally
+            {
+                connection.removeDataReadEvent(onData);
+                await connection.closeAsync();
+            }
+        }
+
+        [Fact]
         public async Task TransactionHoldsWritesUntilTheBufferIsCleared()
         {
             using var peer = Peer.Start();

@@ -55,6 +55,25 @@ namespace Plugin.TalroVik.Tests
         }
 
         [Fact]
+        public async Task FailedGatewayOpenLeavesTheOpenPrinterWorkingAfterAReconnect()
+        {
+            using var peer = Peer.Start(true);
+            var printer = await open(peer, MPosCommandMode.BGATEWAY);
+            var absent = (MPosControllerPrinter)MPosControllerUtil.CreateController((int)MPosDeviceType.TYPE_PRINTER, 12);
+            absent.selectInterface((int)MPosInterfaceType.TYPE_ETHERNET, peer.Address());
+            absent.selectCommandMode((int)MPosCommandMode.BGATEWAY);
+            Assert.Equal(MPosResult.MPOS_FAIL_OPEN, await absent.openService(12, 3));
+
+            peer.CloseConnections();
+            peer.ClearReceived();
+            // the connection comes back, and the open printer sends its read mode again
+            await Peer.Until(() => peer.Received.Length > 0, 10000);
+            Assert.Equal(0, await printer.printText("A", null));
+            Assert.EndsWith("A", System.Text.Encoding.ASCII.GetString(await sent(peer, 1, true)));
+            await printer.closeService();
+        }
+
+        [Fact]
         public async Task OpenFailsWhereNothingListensAndClosedPrinterAnswersNotOpen()
         {
             var printer = (MPosControllerPrinter)MPosControllerUtil.CreateController((int)MPosDeviceType.TYPE_PRINTER, 10);

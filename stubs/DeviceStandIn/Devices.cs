@@ -67,9 +67,12 @@ namespace DeviceStandIn
             }
         }
 
-        public void SendData(int deviceId, byte[] data)
+        /// <summary>
+        /// Sends each piece as one frame from the device, all frames in one write.
+        /// </summary>
+        public void SendData(int deviceId, params byte[][] pieces)
         {
-            send(_bgate ? bgateFrame(deviceId, data) : concat(new byte[] { 0x08, 0x7E, 0x44, (byte)deviceId }, BitConverter.GetBytes(data.Length), data));
+            send(pieces.SelectMany(data => _bgate ? bgateFrame(deviceId, data) : concat(new byte[] { 0x08, 0x7E, 0x44, (byte)deviceId }, BitConverter.GetBytes(data.Length), data)).ToArray());
         }
 
         public void DropDevice(int deviceId)

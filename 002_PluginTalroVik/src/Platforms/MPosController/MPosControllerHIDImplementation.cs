@@ -129,6 +129,10 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             if (IsOpen == false)
             {
+                _MPosConnection.removeDataReadEvent(onDataReadEvent);
+                _MPosConnection.removeDisconnectedEvent(onDisconnectedEvent);
+                _MPosConnection.removeConnectedEvent(onConnectedEvent);
+                _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
                 openResult = (int)MPosResult.MPOS_INVALID_PARAMETER;

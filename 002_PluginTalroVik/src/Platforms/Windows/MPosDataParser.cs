@@ -155,7 +155,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 			}
 
 			// PnP, UHE 등 주변장치(Peripheral)가 보내는 데이터 처리 start
-			if (readByteArray.Length > idx && readByteArray[idx] == 0x08)
+			while (readByteArray.Length > idx && readByteArray[idx] == 0x08)
 			{
 				var bytePnPHeader = new byte[] { 0x08, 0x7E, (byte)'P' };
 				var byteUHEHeader = new byte[] { 0x08, 0x7E, (byte)'D' };
@@ -203,8 +203,13 @@ namespace Plugin.TalroVik.PlatformImplementations
 				{
 					idx = idx + 6; // (1) EOT
 				}
+				else
+				{
+					break;
+				}
 
 				readByteArray = readByteArray.Skip(idx).ToArray();
+				idx = 0;
 			}
 			// PnP, UHE 등 주변장치(Peripheral)가 보내는 데이터 처리 end
 

@@ -82,6 +82,10 @@ namespace Plugin.TalroVik.PlatformImplementations {
             }
 
             if (IsOpen == false) {
+                _MPosConnection.removeDataReadEvent(onDataReadEvent);
+                _MPosConnection.removeDisconnectedEvent(onDisconnectedEvent);
+                _MPosConnection.removeConnectedEvent(onConnectedEvent);
+                _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
                 ret = (int)MPosResult.MPOS_FAIL_NO_EXIST;

@@ -88,6 +88,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (IsOpen == false)
             {
+                _MPosConnection.removeDataReadEvent(onDataReadEvent);
+                _MPosConnection.removeDisconnectedEvent(onDisconnectedEvent);
+                _MPosConnection.removeConnectedEvent(onConnectedEvent);
+                _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
                 result = MPosResult.MPOS_FAIL_OPEN;

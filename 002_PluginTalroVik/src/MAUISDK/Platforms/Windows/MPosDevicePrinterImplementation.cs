@@ -130,6 +130,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (!this.IsOpen)
             {
+                this._MPosConnection.removeDataReadEvent(this.onDataReadEvent);
+                this._MPosConnection.removeDisconnectedEvent(this.onDisconnectedEvent);
+                this._MPosConnection.removeConnectedEvent(this.onConnectedEvent);
+                this._MPosConnection.removeStatusUpdateEvent(this.onStatusUpdateEvent);
                 await this._MPosConnection.closeAsync(10);
                 this._MPosConnection = null;
 

@@ -84,6 +84,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (!IsOpen)
             {
+                _MPosConnection.removeDataReadEvent(onDataReadEvent);
+                _MPosConnection.removeDisconnectedEvent(onDisconnectedEvent);
+                _MPosConnection.removeConnectedEvent(onConnectedEvent);
+                _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
                 ret = (int)MPosResult.MPOS_FAIL_FAILURE;

@@ -51,6 +51,9 @@ namespace Plugin.TalroVik.Tests
 
             var cmd = MPosEscPosCmdBuilder.getPrint1DBarcodeCmd("{C12345", (int)MPos1dCodeType.MPOS_BARCODE_CODE128, 2, 50, 0, 0);
             Assert.Equal(new byte[] { 0x07, 0x7B, 0x43, 0x0C, 0x22, 0x7B, 0x42, 0x35 }, cmd.Skip(18));
+            // parts in other subsets stay, each in order
+            cmd = MPosEscPosCmdBuilder.getPrint1DBarcodeCmd("{BNo{C1234", (int)MPos1dCodeType.MPOS_BARCODE_CODE128, 2, 50, 0, 0);
+            Assert.Equal(new byte[] { 0x08, 0x7B, 0x42, 0x4E, 0x6F, 0x7B, 0x43, 0x0C, 0x22 }, cmd.Skip(18));
         }
 
         [Fact]
@@ -96,6 +99,8 @@ namespace Plugin.TalroVik.Tests
             Assert.Equal(new byte[] { (byte)'A', (byte)'B', (byte)' ', 0xFC, 0xF3, 0xE4 }, MPosCharacterEncoder.getFarsiEncodingData("علی AB"));
             // lam alef ligature, Persian digits
             Assert.Equal(new byte[] { 0x81, 0x82, (byte)' ', 0xF2 }, MPosCharacterEncoder.getFarsiEncodingData("لا ۱۲"));
+            // line breaks stay where they are; each line is in print order
+            Assert.Equal(new byte[] { 0xF4, 0xF2, 0xA8, 0x0D, 0x0A, 0xA2, 0xF5, 0x9F, 0xF5 }, MPosCharacterEncoder.getFarsiEncodingData("سلام\r\nمحمد"));
         }
 
         [Fact]

@@ -97,7 +97,8 @@ namespace Plugin.TalroVik.Tests
         [InlineData((int)MPosCodePage.MPOS_PAGE_WPC1252, "é", new byte[] { 0x1B, 0x74, 0x10, 0xE9 })]
         [InlineData((int)MPosCodePage.MPOS_CP_THAI, "ก", new byte[] { 0x1B, 0x74, 0x33, 0xA1 })]
         [InlineData((int)MPosCodePage.MPOS_CP_GREEK, "α", new byte[] { 0x1B, 0x74, 0x26, 0xE1 })]
-        [InlineData((int)MPosCodePage.MPOS_CP_VIETNAM_TCVN3, "ệ", new byte[] { 0x1B, 0x74, 0x1D, 0xD6 })]
+        [InlineData((int)MPosCodePage.MPOS_CP_VIETNAM_TCVN3, "ệ", new byte[] { 0x1B, 0x74, 0x31, 0xD6 })]
+        [InlineData((int)MPosCodePage.MPOS_CODEPAGE_FARSI, "سلام\n", new byte[] { 0x1B, 0x74, 0x1B, 0xF4, 0xF2, 0xA8, 0x0A })]
         public async Task PrintsTextInTheAttributeCodePage(int codePage, string text, byte[] expected)
         {
             using var peer = Peer.Start();
@@ -208,7 +209,7 @@ namespace Plugin.TalroVik.Tests
             Assert.Equal(0, await printer.cutPaper(false, false));
             Assert.Equal(0, await printer.openDrawer(0, 25, 250));
 
-            Assert.Equal(new byte[] { 0x08, 0x56, 0x42, 0x00, 0x1D, 0x56, 0x41, 0x00, 0x08, 0x56, 0x01, 0x00, 0x1D, 0x56, 0x00, 0x00, 0x1B, 0x70, 0x00, 0x19, 0xFA }, await sent(peer, 21));
+            Assert.Equal(new byte[] { 0x1D, 0x56, 0x42, 0x00, 0x1D, 0x56, 0x41, 0x00, 0x1D, 0x56, 0x01, 0x00, 0x1D, 0x56, 0x00, 0x00, 0x1B, 0x70, 0x00, 0x19, 0xFA }, await sent(peer, 21));
             await printer.closeService();
         }
 

@@ -246,19 +246,19 @@ namespace Plugin.TalroVik.Abstractions
                         splitData[idx++] = 0x42;
                         splitData[idx++] = (Byte)(oddDigit[0]);
                     }
+                }
 
-                    if (resultData == null)
-                    {
-                        resultData = new byte[splitData.Length];
-                        Buffer.BlockCopy(splitData, 0, resultData, 0, splitData.Length);
-                    }
-                    else
-                    {
-                        byte[] targetData = new byte[resultData.Length + splitData.Length];
-                        Buffer.BlockCopy(resultData, 0, targetData, 0, resultData.Length);
-                        Buffer.BlockCopy(splitData, 0, targetData, resultData.Length, splitData.Length);
-                        resultData = targetData;
-                    }
+                if (resultData == null)
+                {
+                    resultData = new byte[splitData.Length];
+                    Buffer.BlockCopy(splitData, 0, resultData, 0, splitData.Length);
+                }
+                else
+                {
+                    byte[] targetData = new byte[resultData.Length + splitData.Length];
+                    Buffer.BlockCopy(resultData, 0, targetData, 0, resultData.Length);
+                    Buffer.BlockCopy(splitData, 0, targetData, resultData.Length, splitData.Length);
+                    resultData = targetData;
                 }
             }
             return resultData;

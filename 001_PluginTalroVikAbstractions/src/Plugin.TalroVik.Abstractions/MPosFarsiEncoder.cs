@@ -64,6 +64,13 @@ namespace Plugin.TalroVik.Abstractions
                 return null;
             }
 
+            // a line break stays where it is; each line is put in print order on its own
+            int lineBreak = data.IndexOfAny(new[] { '\r', '\n' });
+            if (lineBreak >= 0)
+            {
+                return getFarsiEncodingData(data.Substring(0, lineBreak), codePage).Append((byte)data[lineBreak]).Concat(getFarsiEncodingData(data.Substring(lineBreak + 1), codePage)).ToArray();
+            }
+
             // glyphs in reading order; runs of ASCII and digits stay together
             var runs = new List<List<byte>>();
             bool lastWasLtr = false;

@@ -470,7 +470,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            byte[] commandToWrite = new byte[4] { MPosCmd.CMND_KEYW, MPosCmd.CMND_CUT_PAPER, 0x00, 0x00, };
+            byte[] commandToWrite = new byte[4] { MPosCmd.CMND_GS, MPosCmd.CMND_CUT_PAPER, 0x00, 0x00, };
 
             if (feed)
             {

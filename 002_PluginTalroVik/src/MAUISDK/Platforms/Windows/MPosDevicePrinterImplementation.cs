@@ -627,6 +627,8 @@ namespace Plugin.TalroVik.PlatformImplementations
                     cmd[2] = 26;
                     break;
 
+                case Abstractions.MPosCodePage.MPOS_CODEPAGE_FARSI:
+                case Abstractions.MPosCodePage.MPOS_CODEPAGE_FARSI_II:
                 case Abstractions.MPosCodePage.MPOS_PAGE_PC720:
                     cmd[2] = 27;
                     break;
@@ -679,14 +681,17 @@ namespace Plugin.TalroVik.PlatformImplementations
                     cmd[2] = 48;
                     break;
 
+                case Abstractions.MPosCodePage.MPOS_CODEPAGE_TCVN:
                 case Abstractions.MPosCodePage.MPOS_PAGE_TIS11:
                     cmd[2] = 49;
                     break;
 
+                case Abstractions.MPosCodePage.MPOS_CODEPAGE_TCVN_CAPTIAL:
                 case Abstractions.MPosCodePage.MPOS_PAGE_TIS18:
                     cmd[2] = 50;
                     break;
 
+                case Abstractions.MPosCodePage.MPOS_CODEPAGE_VISCII:
                 case Abstractions.MPosCodePage.MPOS_PAGE_TIS17:
                     cmd[2] = 51;
                     break;

@@ -26,6 +26,7 @@ namespace Plugin.TalroVik.Tests
             var device = Assert.Single(MPosLookupUtil.Current.getDeviceList((int)MPosInterfaceType.IF_TYPE_TCPIP));
             Assert.Equal(("127.0.0.1", peer.Port.ToString(), "00:11:22:AA:BB:CC"), (device.IpAddress, device.PortNumber, device.MacAddress));
             Assert.Equal("127.0.0.1:" + peer.Port, device.Address);
+            Assert.Equal("SRP-350III", device.Name);
             Assert.Same(MPosLookupUtil.Current.getWifiDevicesList(), MPosLookupUtil.Current.getDeviceList((int)MPosInterfaceType.IF_TYPE_TCPIP));
             Assert.Null(MPosLookupUtil.Current.getEthernetDeviceList());
         }
@@ -35,11 +36,17 @@ namespace Plugin.TalroVik.Tests
         {
             using var peer = discoverable();
 
-            Assert.Equal(0, await MPosLookupUtil.Current.refreshDevicesList((int)MPosInterfaceType.IF_TYPE_USB, 1));
+            Assert.Equal(0, await MPosLookupUtil.Current.refreshDevicesList((int)MPosInterfaceType.TYPE_ETHERNET, 1));
 
-            var device = Assert.Single(MPosLookupUtil.Current.getEthernetDeviceList());
+            var device = Assert.Single(MPosLookupUtil.Current.getDeviceList((int)MPosInterfaceType.TYPE_ETHERNET));
             Assert.Equal(("127.0.0.1", peer.Port.ToString()), (device.IpAddress, device.PortNumber));
+            Assert.Same(MPosLookupUtil.Current.getEthernetDeviceList(), MPosLookupUtil.Current.getDeviceList((int)MPosInterfaceType.TYPE_ETHERNET));
             Assert.Null(MPosLookupUtil.Current.getWifiDevicesList());
+            // the entry opens a printer as it stands
+            var printer = (MPosControllerPrinter)MPosControllerUtil.CreateController((int)MPosDeviceType.TYPE_PRINTER, 10);
+            Assert.Equal(0, printer.selectInterface((int)device.IntefaceType, device.Address));
+            Assert.Equal(0, await printer.openService(10, 3));
+            await printer.closeService();
         }
 
         [Fact]

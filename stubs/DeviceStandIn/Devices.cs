@@ -265,7 +265,7 @@ namespace DeviceStandIn
         }
 
         /// <summary>
-        /// Answers "MPOSFIND" + kind with an Ethernet (kind 1) or WiFi (kind 2) record of this device.
+        /// Answers "MPOSFIND" + kind with an Ethernet (kind 1) or WiFi (kind 2, the model as system name) record of this device.
         /// </summary>
         private async Task discoveryLoop()
         {
@@ -287,7 +287,7 @@ namespace DeviceStandIn
                     new byte[] { (byte)(Port / 256), (byte)(Port % 256), 0x09, 0x02, 0x01, 0x00, 0x00, 0x3C });
                 byte[] record = request.Buffer[8] == 0x01
                     ? concat(Encoding.ASCII.GetBytes("BXLE"), address, new byte[] { 0x00 })
-                    : concat(Encoding.ASCII.GetBytes("BXLWIFI").Concat(new byte[11]).ToArray(), address, new byte[] { 0x00, 0x00, 0x00 });
+                    : concat(Encoding.ASCII.GetBytes("BXLWIFI").Concat(new byte[11]).ToArray(), address, new byte[] { 0x00, 0x80, 0x00 }, Encoding.ASCII.GetBytes(_model.PadRight(64, '\0')));
                 await _discovery.SendAsync(record, record.Length, request.RemoteEndPoint);
             }
         }

@@ -95,8 +95,8 @@ namespace Plugin.TalroVik.Tests
         {
             // mim initial, hah medial, mim medial, dal final; printed right to left
             Assert.Equal(new byte[] { 0xA2, 0xF5, 0x9F, 0xF5 }, MPosCharacterEncoder.getFarsiEncodingData("محمد"));
-            // ain initial, lam medial, yeh final; the Latin run keeps its order
-            Assert.Equal(new byte[] { (byte)'A', (byte)'B', (byte)' ', 0xFC, 0xF3, 0xE4 }, MPosCharacterEncoder.getFarsiEncodingData("علی AB"));
+            // ain initial, lam medial, yeh final; the Latin words keep their order
+            Assert.Equal(new byte[] { (byte)'A', (byte)'B', (byte)' ', (byte)'C', (byte)'D', (byte)' ', 0xFC, 0xF3, 0xE4 }, MPosCharacterEncoder.getFarsiEncodingData("علی AB CD"));
             // lam alef ligature, Persian digits
             Assert.Equal(new byte[] { 0x81, 0x82, (byte)' ', 0xF2 }, MPosCharacterEncoder.getFarsiEncodingData("لا ۱۲"));
             // line breaks stay where they are; each line is in print order

@@ -71,7 +71,7 @@ namespace Plugin.TalroVik.Abstractions
                 return getFarsiEncodingData(data.Substring(0, lineBreak), codePage).Append((byte)data[lineBreak]).Concat(getFarsiEncodingData(data.Substring(lineBreak + 1), codePage)).ToArray();
             }
 
-            // glyphs in reading order; runs of ASCII and digits stay together
+            // glyphs in reading order; runs of ASCII and digits, with the spaces between them, stay together
             var runs = new List<List<byte>>();
             bool lastWasLtr = false;
             for (int i = 0; i < data.Length; i++)
@@ -83,7 +83,10 @@ namespace Plugin.TalroVik.Abstractions
                 if (ch < 0x80)
                 {
                     glyph = new byte[] { (byte)ch };
-                    ltr = ch != ' ';
+                    // spaces between left-to-right words stay in their run, so the words keep their order
+                    int next = i + 1;
+                    while (next < data.Length && data[next] == ' ') next++;
+                    ltr = ch != ' ' || lastWasLtr && next < data.Length && (data[next] < 0x80 || char.IsDigit(data[next]));
                 }
                 else if (ch >= '\u06F0' && ch <= '\u06F9' || ch >= '\u0660' && ch <= '\u0669')
                 {

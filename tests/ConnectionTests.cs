@@ -38,6 +38,25 @@ namespace Plugin.TalroVik.Tests
             Assert.True(DateTime.Now - started < TimeSpan.FromSeconds(4));
         }
 
+        [Fact]
+        public async Task OpenFailsWhenTheFirstWriteFails()
+        {
+            // the device takes the connection and resets it before the printer's security code is written
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                using var client = listener.AcceptSocket();
+                client.LingerState = new System.Net.Sockets.LingerOption(true, 0);
+                Thread.Sleep(40);
+            }).Start();
+            var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, 0);
+
+            Assert.False(await connection.openAsync(MPosDeviceType.TYPE_PRINTER, 2));
+            Assert.False(connection.isConnected());
+            listener.Stop();
+        }
+
         [Theory]
         [InlineData(MPosCommandMode.STAR_IMPACT)]
         [InlineData(MPosCommandMode.BGATEWAY)]

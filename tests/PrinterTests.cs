@@ -223,8 +223,10 @@ namespace Plugin.TalroVik.Tests
 
             Assert.Equal(0, await printer.asbEnable(true));
             Assert.Equal(new byte[] { 0x1D, 0x61, 0x0F }, await sent(peer, 3));
-            peer.SetStatus(new byte[] { 0x10, 0x00, 0x0C, 0x00 });
+            peer.SetStatus(new byte[] { 0x10, 0x00, 0x03, 0x00 });
             await Peer.Until(() => statuses.Contains((uint)MPosPrinterStatus.MPOS_STATUS_PAPER_PRESENT_NEAR_END));
+            peer.SetStatus(new byte[] { 0x10, 0x00, 0x0C, 0x00 });
+            await Peer.Until(() => statuses.Contains((uint)MPosPrinterStatus.MPOS_STATUS_PAPER_EMPTY));
             peer.SetStatus(new byte[] { 0x30, 0x20, 0x00, 0x00 });
             uint coverOverheat = (uint)(MPosPrinterStatus.MPOS_STATUS_COVER_CLOSE | MPosPrinterStatus.MPOS_STATUS_OVERHEAT);
             await Peer.Until(() => statuses.Contains(coverOverheat));

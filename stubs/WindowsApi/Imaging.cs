@@ -213,6 +213,7 @@ namespace Microsoft.UI.Xaml.Media.Imaging
 {
     public class BitmapImage
     {
+        public Uri UriSource { get; set; }
     }
 
     /// <summary>
@@ -224,11 +225,21 @@ namespace Microsoft.UI.Xaml.Media.Imaging
         {
             PixelWidth = pixelWidth;
             PixelHeight = pixelHeight;
-            PixelBuffer = new byte[pixelWidth * pixelHeight * 4];
+            PixelBuffer = new Windows.Storage.Streams.ByteBuffer(new byte[pixelWidth * pixelHeight * 4]);
         }
 
         public int PixelWidth { get; }
         public int PixelHeight { get; }
-        public byte[] PixelBuffer { get; }
+        public IBuffer PixelBuffer { get; }
+    }
+}
+
+namespace System.Runtime.InteropServices.WindowsRuntime
+{
+    public static class WindowsRuntimeBufferExtensions
+    {
+        public static byte[] ToArray(this IBuffer source) => ((ByteBuffer)source).Data.ToArray();
+
+        public static Stream AsStream(this IBuffer source) => new MemoryStream(((ByteBuffer)source).Data);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Windows.Storage.Streams (Windows Runtime): DataReader and DataWriter over a stream,
-// and the random-access stream of a file.
+// a buffer of bytes, and the random-access stream of a file.
 using Windows.Foundation;
 
 namespace Windows.Storage.Streams
@@ -12,6 +12,20 @@ namespace Windows.Storage.Streams
     public interface IOutputStream
     {
         Task WriteAsync(byte[] data, CancellationToken token);
+    }
+
+    public interface IBuffer
+    {
+    }
+
+    internal sealed class ByteBuffer : IBuffer
+    {
+        public ByteBuffer(byte[] data)
+        {
+            Data = data;
+        }
+
+        public byte[] Data { get; }
     }
 
     public interface IRandomAccessStream : IDisposable

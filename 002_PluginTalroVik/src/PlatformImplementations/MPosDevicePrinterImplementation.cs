@@ -339,7 +339,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if ((statusBufferArray[1] & (0x1 << 0)) > 0)
                 rstatus |= (uint)MPosPrinterStatus.MPOS_STATUS_BATT_LOW;
 
-            if ((statusBufferArray[2] & (0xC << 0)) > 0)
+            if ((statusBufferArray[2] & (0x3 << 0)) > 0)
             {
                 if ((rstatus & (uint)MPosPrinterStatus.MPOS_STATUS_COVER_CLOSE) == 0)
                 {

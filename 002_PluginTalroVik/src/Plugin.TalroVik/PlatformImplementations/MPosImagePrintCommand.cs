@@ -1,6 +1,7 @@
 using Microsoft.UI.Xaml.Media.Imaging;
 using Plugin.TalroVik.Abstractions;
 using SharpCompress.Compressors.LZMA;
+using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Graphics.Imaging;
 using Windows.Storage;
 using Windows.Storage.Streams;
@@ -25,7 +26,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 using (IRandomAccessStream stream = await file.OpenAsync(FileAccessMode.ReadWrite))
                 {
                     var encoder = await BitmapEncoder.CreateAsync(encoderId, stream);
-                    encoder.SetPixelData(BitmapPixelFormat.Bgra8, BitmapAlphaMode.Straight, (uint)wb.PixelWidth, (uint)wb.PixelHeight, 96, 96, wb.PixelBuffer);
+                    encoder.SetPixelData(BitmapPixelFormat.Bgra8, BitmapAlphaMode.Straight, (uint)wb.PixelWidth, (uint)wb.PixelHeight, 96, 96, wb.PixelBuffer.ToArray());
                     await encoder.FlushAsync();
                 }
                 return file;

@@ -22,7 +22,10 @@ namespace Plugin.TalroVik.PlatformImplementations
         public static async Task<ObservableCollection<MPosRfcommDevice>> getRfcommDeviceCollection()
         {
             startDeviceWatcher();
-            await Task.Delay(100);                    
+            do
+            {
+                await Task.Delay(100);
+            } while (_deviceWatcher?.Status == DeviceWatcherStatus.Started);
             stopDeviceWatcher();
 
             return _resultCollection;

@@ -297,6 +297,10 @@ namespace Plugin.TalroVik.PlatformImplementations {
             try {
                 if( platformImage as WriteableBitmap != null) {
                     imgData = await getPrintImageData(platformImage as WriteableBitmap, width, imageNumber);
+                } else {
+                    // a BitmapImage gives no pixels: it is stored from the file it was loaded from
+                    Uri source = (platformImage as BitmapImage).UriSource;
+                    return await storeImageFile(source.IsFile ? source.LocalPath : source.OriginalString, width, imageNumber);
                 }
             }
             catch (Exception ex) {

@@ -103,6 +103,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("MposLookupImplementation requestPairing : ex = " + ex);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
                 MPosDebug.WriteLine("MSRImplementation openService : END");
                 if (result == 0)
@@ -130,6 +131,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("MSRImplementation openService : ex = " + ex);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
                 MPosDebug.WriteLine("MSRImplementation openService : END");
                 if (result == 0)

@@ -67,6 +67,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception e)
                 {
                     MPosDebug.WriteLine("MposLookupImplementation requestPairing : ex = " + e);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("RFIDImplementation openService : END");
@@ -102,6 +103,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception e)
                 {
                     MPosDebug.WriteLine("RFIDImplementation openService : ex = " + e);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("RFIDImplementation openService : END");

@@ -69,6 +69,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception e)
                 {
                     MPosDebug.WriteLine("MposLookupImplementation requestPairing : ex = " + e);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("ScaleImplementation openService : END");
@@ -104,6 +105,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception e)
                 {
                     MPosDebug.WriteLine("ScaleImplementation openService : ex = " + e);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("ScaleImplementation openService : END");

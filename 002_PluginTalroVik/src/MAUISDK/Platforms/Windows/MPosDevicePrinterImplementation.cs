@@ -434,7 +434,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (data.Length >= 2
                 && data.Substring(0, 2).CompareTo("{C") == 0
-                && Int32.TryParse(data.Substring(2, data.Length - 2), out valCode)
+                && System.Numerics.BigInteger.TryParse(data.Substring(2, data.Length - 2), out _)
                 && data.Length % 2 == 0)
             {
                 byteCodeData = Encoding.ASCII.GetBytes(data);

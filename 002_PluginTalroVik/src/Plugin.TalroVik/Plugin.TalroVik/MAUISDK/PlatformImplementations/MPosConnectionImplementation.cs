@@ -124,6 +124,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                     {
                         _IsConnected = true;
                     }
+                    else
+                    {
+                        _IsConnected = false;
+                    }
                 }
                 else
                 {
@@ -1003,7 +1007,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     if (!_IsConnected)
                     {
                         await closeSocket();
-                        var result = await connectSocketAsync(_HostAddress, _ServiceName, 3000);
+                        var result = await connectSocketAsync(_HostAddress, _ServiceName, 3);
 
                         if (result == (int)MPosErrorCode.SUCCESS)
                         {

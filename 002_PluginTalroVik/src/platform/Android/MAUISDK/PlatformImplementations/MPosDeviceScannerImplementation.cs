@@ -136,6 +136,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("MposLookupImplementation requestPairing : ex = " + ex);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("ScannerImplementation openService : END");
@@ -173,6 +174,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("ScannerImplementation openService : ex = " + ex);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("ScannerImplementation openService : END");
@@ -301,7 +303,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                     if (receivedData != null)
                     {
-                       dataEvent.Invoke(receivedData);
+                       dataEvent?.Invoke(receivedData);
                     }
 
                 }

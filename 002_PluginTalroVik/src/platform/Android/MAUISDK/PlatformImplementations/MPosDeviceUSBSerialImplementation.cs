@@ -137,9 +137,15 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("MposLookupImplementation requestPairing : ex = " + ex);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("USBSerialImplementation openService : END");
+
+                if (result == 0)
+                {
+                    enableDataEvent(true);
+                }
             }
             else
             {
@@ -169,9 +175,15 @@ namespace Plugin.TalroVik.PlatformImplementations
                 catch (Exception ex)
                 {
                     MPosDebug.WriteLine("USBSerialImplementation openService : ex = " + ex);
+                    result = MPosResult.MPOS_FAIL_OPEN;
                 }
 
                 MPosDebug.WriteLine("USBSerialImplementation openService : END");
+
+                if (result == 0)
+                {
+                    enableDataEvent(true);
+                }
             }
             else
             {
@@ -198,6 +210,8 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (mPosUSBSerial != null)
                 {
+                    enableDataEvent(false);
+
                     result = mPosUSBSerial.CloseService((int)closeTimeout);
                 }
                 else
@@ -290,7 +304,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                     if (receivedData != null)
                     {
-                       dataEvent.Invoke(receivedData);
+                       dataEvent?.Invoke(receivedData);
                     }
 
                 }

@@ -48,7 +48,7 @@ namespace Plugin.TalroVik.Tests
             {
                 using var client = listener.AcceptSocket();
                 client.LingerState = new System.Net.Sockets.LingerOption(true, 0);
-                Thread.Sleep(40);
+                Thread.Sleep(10);
             }).Start();
             var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, 0);
 

@@ -140,7 +140,7 @@ namespace Plugin.TalroVik.Abstractions
         void removeStatusUpdateEvent(Action<int, byte[]> statusDelegate);
         void addDeviceListUpdateEvent(Action<int[]> devListDelegate);
         void removeDeviceListUpdateEvent(Action<int[]> devListDelegate);
-        void setBufferStored(byte[] data, bool addHeaer = true);
+        void setBufferStored(byte[] data, bool addHeader = true);
         byte[] getBufferStored();
         Task<int> clearBufferStored(int deviceId);
     }

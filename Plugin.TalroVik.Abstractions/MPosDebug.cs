@@ -60,7 +60,6 @@ namespace Plugin.TalroVik.Abstractions
 
         public static void WriteLine(string log)
         {
-            StackFrame frame1 = new StackFrame(1, true);
             log = log.Replace(",", ".");
             log = $"{DateTime.Now}:\t{log}";
 

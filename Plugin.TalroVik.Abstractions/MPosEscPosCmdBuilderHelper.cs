@@ -40,57 +40,56 @@ namespace Plugin.TalroVik.Abstractions
 
             byte CMDLen = 0;
             byte RNDLen = 0;
-            byte PackageSwitch = 0;
-            PackageSwitch = 0;
-            for (; PackageSwitch < SOF.Length; PackageSwitch++)
-                CMD[CMDLen++] = SOF[PackageSwitch];
+            byte idx = 0;
+            for (; idx < SOF.Length; idx++)
+                CMD[CMDLen++] = SOF[idx];
 
-            PackageSwitch = 0;
-            for (; PackageSwitch < modSplitted2 + 2; PackageSwitch++)
+            idx = 0;
+            for (; idx < modSplitted2 + 2; idx++)
                 CMD[CMDLen++] = RND[RNDLen++];
 
             switch (modSplitted2)
             {
                 case 0:
-                    PackageSwitch = 0;
-                    for (; PackageSwitch < 3; PackageSwitch++)
-                        CMD[CMDLen++] = VER[PackageSwitch];
+                    idx = 0;
+                    for (; idx < 3; idx++)
+                        CMD[CMDLen++] = VER[idx];
 
                     break;
                 case 1:
-                    PackageSwitch = 0;
-                    for (; PackageSwitch < 3; PackageSwitch++)
-                        CMD[CMDLen++] = MAX[PackageSwitch];
+                    idx = 0;
+                    for (; idx < 3; idx++)
+                        CMD[CMDLen++] = MAX[idx];
 
                     break;
                 case 2:
-                    PackageSwitch = 0;
-                    for (; PackageSwitch < 3; PackageSwitch++)
-                        CMD[CMDLen++] = MID[PackageSwitch];
+                    idx = 0;
+                    for (; idx < 3; idx++)
+                        CMD[CMDLen++] = MID[idx];
 
                     break;
                 case 3:
-                    PackageSwitch = 0;
-                    for (; PackageSwitch < 3; PackageSwitch++)
-                        CMD[CMDLen++] = DEV[PackageSwitch];
+                    idx = 0;
+                    for (; idx < 3; idx++)
+                        CMD[CMDLen++] = DEV[idx];
 
                     break;
                 case 4:
-                    PackageSwitch = 0;
-                    for (; PackageSwitch < 3; PackageSwitch++)
-                        CMD[CMDLen++] = EOF[PackageSwitch];
+                    idx = 0;
+                    for (; idx < 3; idx++)
+                        CMD[CMDLen++] = EOF[idx];
 
                     break;
                 default:
-                    PackageSwitch = 0;
-                    for (; PackageSwitch < 3; PackageSwitch++)
-                        CMD[CMDLen++] = VER[PackageSwitch];
+                    idx = 0;
+                    for (; idx < 3; idx++)
+                        CMD[CMDLen++] = VER[idx];
 
                     break;
             }
 
-            PackageSwitch = (byte)(RNDLen + 3);
-            for (; PackageSwitch < SET; PackageSwitch++)
+            idx = (byte)(RNDLen + 3);
+            for (; idx < SET; idx++)
                 CMD[CMDLen++] = RND[RNDLen++];
 
             return CMD.Take(CMDLen).ToArray();
@@ -164,7 +163,7 @@ namespace Plugin.TalroVik.Abstractions
             byte[] cmd = null;
             try
             {
-                if (symbology == 110 && data.Contains("{C"))
+                if ((MPos1dCodeType)symbology == MPos1dCodeType.MPOS_BARCODE_CODE128 && data.Contains("{C"))
                 {
                     payload = getCode128SubsetData(data);
                 }

@@ -4,7 +4,7 @@ namespace Plugin.TalroVik.Abstractions
 {
     /// <summary>
     /// Font Attribute class.
-    /// Populate this class and call method in MPosCmdBuilder.PrintText(byte[] data, MPosFontAttribute attribute) to print text
+    /// Populate this class and call method in MPosEscPosCmdBuilder.getPrintTextCmd(byte[] data, MPosFontAttribute attribute) to print text
     /// </summary>
     public class MPosFontAttribute
     {

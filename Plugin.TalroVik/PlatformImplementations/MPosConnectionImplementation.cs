@@ -1096,7 +1096,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         }
 
         private byte[] _DataStored { get; set; }
-        public void setBufferStored(byte[] data, bool addHeaer = true)
+        public void setBufferStored(byte[] data, bool addHeader = true)
         {
             if (_DataStored != null)
             {

@@ -212,7 +212,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (writtenLength <= 0)
             {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             return MPosResult.MPOS_SUCCESS;

@@ -213,7 +213,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (writtenLength <= 0)
             {
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             return MPosResult.MPOS_SUCCESS;

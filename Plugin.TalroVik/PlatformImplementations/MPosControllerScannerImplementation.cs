@@ -36,7 +36,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 //already open.
                 MPosDebug.WriteLine($"ScannerImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine($"ScannerImplementation openService : END");
-                return 1; /*MPOS_ALREADY_OPEN*/
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
 
             return await openService(DeviceID, timeout);
@@ -54,7 +54,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 //connection failed
                 MPosDebug.WriteLine($"ScannerImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine($"ScannerImplementation openService : END");
-                return 1006;
+                return MPosResult.MPOS_FAIL_OPEN;
             }
 
             try
@@ -84,14 +84,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                ret = 1006;
+                ret = MPosResult.MPOS_FAIL_OPEN;
             }
             else
             {
                 ret = 0;
             }
 
-            if ((CommandMode == MPosCommandMode.BGATE) && (ret == (int)0 /*MPOS_SUCCESS*/))
+            if ((CommandMode == MPosCommandMode.BGATE) && (ret == MPosResult.MPOS_SUCCESS))
             {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
@@ -159,13 +159,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"ScannerImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine($"ScannerImplementation selectInterface : END");
-                return 1004; /*MPOS_FAIL_INVALID_PARAMETER*/
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
         }
 
         public async Task<int> setTransaction(int transactionMode)
         {
-            return 1003;/*MPOS_FAIL_NO_SUPPORT*/
+            return MPosResult.MPOS_FAIL_NO_SUPPORT;
         }
 
         public async Task<int> directIO(byte[] data)
@@ -176,7 +176,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"ScannerImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine($"ScannerImplementation directIO : END");
-                return 1002; /*MPOS_FAIL_NO_OPEN*/
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int ret = 0;
@@ -188,7 +188,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             MPosDebug.WriteLine($"ScannerImplementation directIO : END");
-            return ret > 0 ? 0 /*MPOS_SUCCESS*/ : 1000 /*MPOS_FAIL_DEVICE_FAILURE*/;
+            return ret > 0 ? MPosResult.MPOS_SUCCESS : MPosResult.MPOS_FAIL;
         }
 
         // Event handlers for Connection

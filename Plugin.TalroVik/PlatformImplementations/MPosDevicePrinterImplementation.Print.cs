@@ -13,7 +13,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation printDataMatrix : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation printDataMatrix : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             var printDataMatrixCmd = new byte[]{
@@ -82,7 +82,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation printDataMatrix : END");
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }
@@ -97,7 +97,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation printQRCode : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation printQRCode : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             var printQRCodeCmd = new byte[]{
@@ -129,7 +129,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 default:
                     MPosDebug.WriteLine("PrinterImplementation printQRCode : MPOS_FAIL_INVALID_PARAMETER");
                     MPosDebug.WriteLine("PrinterImplementation printQRCode : END");
-                    return 1004;
+                    return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             printQRCodeSettingCmd[16] = (byte)moduleSize;
@@ -198,7 +198,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation printQRCode : END");
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }
@@ -216,7 +216,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation printPDF417 : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation printPDF417 : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             var printPDF417Cmd = new byte[]{
@@ -246,7 +246,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 default:
                     MPosDebug.WriteLine("PrinterImplementation printPDF417 : MPOS_FAIL_INVALID_PARAMETER");
                     MPosDebug.WriteLine("PrinterImplementation printPDF417 : END");
-                    return 1004;
+                    return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             printPDF417SettingCmd[7] = (byte)columnNumber;
@@ -348,7 +348,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation printPDF417 : END");
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }
@@ -361,7 +361,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation print1DBarcode : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation print1DBarcode : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             MPosDebug.WriteLine("PrinterImplementation print1DBarcode : data = " + data + " symbology = " + symbology);
@@ -372,7 +372,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                            && (symbology < 106 || symbology > 110))
             {
                 MPosDebug.WriteLine("PrinterImplementation print1DBarcode : END");
-                return 1004;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             int writtenBytes = 0;
@@ -392,7 +392,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation print1DBarcode : END");
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }
@@ -406,7 +406,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation printText : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation printText : END", _DebugId);
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int writtenBytes = 0;
@@ -490,7 +490,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation printText : END", _DebugId);
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }
@@ -503,7 +503,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation printText : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation printText : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int writtenBytes = 0;
@@ -522,7 +522,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation printText : END", _DebugId);
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }
@@ -535,14 +535,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation printLine : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation printLine : END");
-                return 1002;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (_MPosConnection._PageModeInOut == false)
             {
                 MPosDebug.WriteLine("PrinterImplementation printLine : MPOS_FAIL");
                 MPosDebug.WriteLine("PrinterImplementation printLine : END");
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             }
 
             int writtenBytes = 0;
@@ -577,7 +577,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation printLine : END");
 
             if (writtenBytes <= 0)
-                return 1000;
+                return MPosResult.MPOS_FAIL;
             else
                 return 0;
         }

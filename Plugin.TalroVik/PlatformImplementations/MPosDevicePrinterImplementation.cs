@@ -63,7 +63,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 Abstractions.MPosDebug.WriteLine("PrinterImplementation openService : MPosConnectionBuilder.Current.Build failed.", _DebugId);
                 Abstractions.MPosDebug.WriteLine("PrinterImplementation openService : END", _DebugId);
-                return 1006;
+                return Abstractions.MPosResult.MPOS_FAIL_OPEN;
             }
 
             try
@@ -137,7 +137,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 await this._MPosConnection.closeAsync(10);
                 this._MPosConnection = null;
 
-                ret = 1006;
+                ret = Abstractions.MPosResult.MPOS_FAIL_OPEN;
             }
             else
             {

@@ -11,7 +11,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <summary>
         /// Implementation
         /// </summary>
-        static Lazy<MposLookup> Implementation = new Lazy<MposLookup>(() => CreateUtilImple(), System.Threading.LazyThreadSafetyMode.PublicationOnly);
+        static Lazy<MposLookup> Implementation = new Lazy<MposLookup>(() => CreateLookupImplementation(), System.Threading.LazyThreadSafetyMode.PublicationOnly);
 
         /// <summary>
         /// Current
@@ -30,10 +30,10 @@ namespace Plugin.TalroVik.PlatformImplementations
         }
 
         /// <summary>
-        /// CreateUtilImple
+        /// CreateLookupImplementation
         /// </summary>
         /// <returns></returns>
-        static MposLookup CreateUtilImple()
+        static MposLookup CreateLookupImplementation()
         {
             return MposLookupImplementation.Instance;
         }

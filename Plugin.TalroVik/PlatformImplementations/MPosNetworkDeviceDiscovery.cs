@@ -47,7 +47,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <summary>
         /// Inactivity Time 
         /// </summary>
-        public byte[] I_activeTime { get; set; }
+        public byte[] InactivityTime { get; set; }
         /// <summary>
         /// Http
         /// </summary>
@@ -70,7 +70,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             Gateway = new byte[4];
             Port = new byte[2];
             FwVer = new byte[2];
-            I_activeTime = new byte[2];
+            InactivityTime = new byte[2];
 
             int cnt = 4;
 
@@ -86,7 +86,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             Dhcp = data[cnt]; cnt++;
 
-            Buffer.BlockCopy(data, cnt, I_activeTime, 0, 2); cnt += 2;
+            Buffer.BlockCopy(data, cnt, InactivityTime, 0, 2); cnt += 2;
 
             if (data.Length > 30)
             {
@@ -136,7 +136,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <summary>
         /// Inactivity Time 
         /// </summary>
-        public byte[] I_activeTime { get; set; }
+        public byte[] InactivityTime { get; set; }
         /// <summary>
         /// Http
         /// </summary>
@@ -167,7 +167,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             Gateway = new byte[4];
             Port = new byte[2];
             FwVer = new byte[2];
-            I_activeTime = new byte[2];
+            InactivityTime = new byte[2];
             Mask = new byte[2];
             SystemName = new byte[64];
 
@@ -185,7 +185,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             Dhcp = data[cnt]; cnt++;
 
-            Buffer.BlockCopy(data, cnt, I_activeTime, 0, 2); cnt += 2;
+            Buffer.BlockCopy(data, cnt, InactivityTime, 0, 2); cnt += 2;
 
             Http = data[cnt]; cnt++;
 
@@ -204,7 +204,7 @@ namespace Plugin.TalroVik.PlatformImplementations
     /// <summary>
     /// Network device discovery: a request sent by UDP to the discovery address (setting
     /// TALROVIK_DISCOVERY_ADDRESS, broadcast by default) and port (TALROVIK_DISCOVERY_PORT), then every
-    /// reply until the timeout, read as an Ethernet record (IF_TYPE_USB) or a WiFi record (IF_TYPE_TCPIP).
+    /// reply until the timeout, read as an Ethernet record (TYPE_ETHERNET) or a WiFi record (IF_TYPE_TCPIP).
     /// </summary>
     class MPosNetworkDeviceDiscovery
     {
@@ -228,7 +228,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             string address = Environment.GetEnvironmentVariable("TALROVIK_DISCOVERY_ADDRESS") ?? IPAddress.Broadcast.ToString();
             int port = int.Parse(Environment.GetEnvironmentVariable("TALROVIK_DISCOVERY_PORT") ?? "9000");
-            byte[] request = MPosByteArrayHelper.concat(new byte[][] { Encoding.ASCII.GetBytes("MPOSFIND"), new byte[] { (byte)(_InterfaceType == MPosInterfaceType.IF_TYPE_USB ? 0x01 : 0x02) } });
+            byte[] request = MPosByteArrayHelper.concat(new byte[][] { Encoding.ASCII.GetBytes("MPOSFIND"), new byte[] { (byte)(_InterfaceType == MPosInterfaceType.TYPE_ETHERNET ? 0x01 : 0x02) } });
 
             using (var udp = new UdpClient(AddressFamily.InterNetwork) { EnableBroadcast = true })
             using (var cts = new CancellationTokenSource(_Timeout * 1000))
@@ -255,7 +255,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         private void addDevice(byte[] data)
         {
             byte[] mac, ip, port, systemName = null;
-            if (_InterfaceType == MPosInterfaceType.IF_TYPE_USB)
+            if (_InterfaceType == MPosInterfaceType.TYPE_ETHERNET)
             {
                 var info = new MPosEthernetInfo(data);
                 (mac, ip, port) = (info.MacAddr, info.Ip, info.Port);

@@ -54,7 +54,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <returns></returns>
         public async Task<int> requestPairing(string printerName, string pinCode, int timeout = 5)
         {
-            return 1000;
+            return MPosResult.MPOS_FAIL;
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             _networkDeviceCollection.Clear();
 
-            MPosNetworkDeviceDiscovery networkDeviceDiscovery = new MPosNetworkDeviceDiscovery(MPosInterfaceType.IF_TYPE_USB, timeout);
+            MPosNetworkDeviceDiscovery networkDeviceDiscovery = new MPosNetworkDeviceDiscovery(MPosInterfaceType.TYPE_ETHERNET, timeout);
             await networkDeviceDiscovery.startDiscover();
 
             MPosDebug.WriteLine("MposLookupImplementation refreshEthernetDevicesList : Count = "
@@ -222,7 +222,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     case MPosInterfaceType.IF_TYPE_BLUETOOTH:
                         countRefresh = await refreshBluetoothDevicesList(timeout);
                         break;
-                    case MPosInterfaceType.IF_TYPE_USB:
+                    case MPosInterfaceType.TYPE_ETHERNET:
                         countRefresh = await refreshEthernetDevicesList(timeout);
                         break;
                     case MPosInterfaceType.IF_TYPE_TCPIP:
@@ -284,7 +284,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 return null;
             }
-            else if (MPosNetworkDeviceDiscovery.networkDeviceCollection[0].IntefaceType != MPosInterfaceType.IF_TYPE_USB)
+            else if (MPosNetworkDeviceDiscovery.networkDeviceCollection[0].IntefaceType != MPosInterfaceType.TYPE_ETHERNET)
             {
                 return null;
             }
@@ -336,7 +336,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 case MPosInterfaceType.IF_TYPE_BLUETOOTH:
                     resultCollection = getBluetoothDevicesList();
                     break;
-                case MPosInterfaceType.IF_TYPE_USB:
+                case MPosInterfaceType.TYPE_ETHERNET:
                     resultCollection = getEthernetDeviceList();
                     break;
                 case MPosInterfaceType.IF_TYPE_TCPIP:

@@ -63,7 +63,6 @@ namespace Plugin.TalroVik.Abstractions
         DEV_READ_MODE_SAME_SRC_ONLY = 0x01,
         MODE_SINGLE = 0x01,
         MPOS_BGATE_DEVICE_READ_MODE_SBC = 0x01,
-        Details = 0x01,
     }
 
     public enum BgateMultiConnectionPage

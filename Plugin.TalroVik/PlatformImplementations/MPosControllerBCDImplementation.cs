@@ -43,13 +43,13 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (IsOpen == true) {
                 MPosDebug.WriteLine("BCDImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("BCDImplementation openService : END");
-                return (int)MPosResult.MPOS_ALREADY_OPEN;
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
             return await openService(DeviceID, timeout);
         }
 
         public async Task<int> openService(int deviceId = 0, uint timeout = 5) {
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             MPosDebug.WriteLine("BCDImplementation openService : START");
             MPosDebug.WriteLine("BCDImplementation openService : ConnectionString = " + _ConnectionString);
@@ -59,7 +59,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (_MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine("BCDImplementation openService : END");
-                return (int)MPosResult.MPOS_FAIL_NO_EXIST;
+                return MPosResult.MPOS_FAIL_NO_EXIST;
             }
 
             try {
@@ -88,13 +88,13 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                ret = (int)MPosResult.MPOS_FAIL_NO_EXIST;
+                ret = MPosResult.MPOS_FAIL_NO_EXIST;
             }
             else {
-                ret = (int)MPosResult.MPOS_SUCCESS;
+                ret = MPosResult.MPOS_SUCCESS;
             }
 
-            if (CommandMode == MPosCommandMode.MPOS_CM_POS_COMMAND && ret == (int)MPosResult.MPOS_SUCCESS) {
+            if (CommandMode == MPosCommandMode.MPOS_CM_POS_COMMAND && ret == MPosResult.MPOS_SUCCESS) {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
 
@@ -103,7 +103,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
         }
 
         public async Task<int> closeService(uint closeTimeout = 0) {
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             MPosDebug.WriteLine("BCDImplementation closeService : START");
 
@@ -141,7 +141,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             CommandMode = (MPosCommandMode)commandMode;
 
             MPosDebug.WriteLine("ScannerImplementation selectCommandMode : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public int selectInterface(int interfaceType, String address) {
@@ -153,16 +153,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 _ConnectionString = address;
                 MPosDebug.WriteLine("BCDImplementation selectInterface : _ConnectionString = " + _ConnectionString);
                 MPosDebug.WriteLine("BCDImplementation selectInterface : END");
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
 
             MPosDebug.WriteLine("BCDImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             MPosDebug.WriteLine("BCDImplementation selectInterface : END");
-            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+            return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
 
         public async Task<int> setTransaction(int transactionMode) {
-            return (int)MPosResult.MPOS_NO_SUPPORT;
+            return MPosResult.MPOS_NO_SUPPORT;
         }
 
         public async Task<int> directIO(byte[] data) {
@@ -171,7 +171,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("BCDImplementation directIO : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int writelen = 0;
@@ -184,9 +184,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
 
             MPosDebug.WriteLine("BCDImplementation directIO : END");
             if (writelen <= 0) {
-                return (int)MPosResult.MPOS_FAIL_WRITE;
+                return MPosResult.MPOS_FAIL_WRITE;
             }
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> displayString(string data, int codePage, int internationalCharacterSet, int line) {
@@ -195,7 +195,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation displayString : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation displayString : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             List<byte> writeData = new List<byte>();
@@ -207,14 +207,14 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 writeData.AddRange(textData);
             }
 
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             if (writeData.Count > 0) {
                 int writelen = await _MPosConnection.writeAsync(DeviceID, writeData.ToArray(), true, true);
                 MPosDebug.WriteLine("BCDImplementation displayString : written bytes = " + writelen.ToString());
 
                 if (writelen <= 0) {
-                    ret = (int)MPosResult.MPOS_FAIL_WRITE;
+                    ret = MPosResult.MPOS_FAIL_WRITE;
                 }
             }
 
@@ -276,19 +276,19 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation storeImage : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("BCDImplementation storeImage : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             if (width == 0) {
                 MPosDebug.WriteLine("BCDImplementation storeImage : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("BCDImplementation storeImage : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if(platformImage as BitmapImage == null && platformImage as WriteableBitmap == null) {
                 MPosDebug.WriteLine("BCDImplementation storeImage : Type not supported");
                 MPosDebug.WriteLine("BCDImplementation storeImage : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             int writtenBytes = 0;
@@ -315,9 +315,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
 
             MPosDebug.WriteLine("BCDImplementation storeImage : END");
             if (imgData == null || writtenBytes != imgData.Length) {
-                return (int)MPosResult.MPOS_FAIL_WRITE;
+                return MPosResult.MPOS_FAIL_WRITE;
             }
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> storeImageFile(string filePath, int width, int imageNumber) {
@@ -328,7 +328,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("BCDImplementation storeImageFile : filePath = " + filePath);
             MPosDebug.WriteLine("BCDImplementation storeImageFile : width = " + width.ToString());
@@ -354,10 +354,10 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (width == 0) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
-                return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
-            int wb = (int)MPosResult.MPOS_FAIL_WRITE;
+            int wb = MPosResult.MPOS_FAIL_WRITE;
             int writtenBytes = 0;
             byte[] imgData = null;
 
@@ -385,9 +385,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 }
 
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : written bytes = " + writtenBytes.ToString());
-                wb = (int)MPosResult.MPOS_SUCCESS;
+                wb = MPosResult.MPOS_SUCCESS;
                 if (imgData == null || writtenBytes != imgData.Length) {
-                    wb = (int)MPosResult.MPOS_FAIL_WRITE;
+                    wb = MPosResult.MPOS_FAIL_WRITE;
                 }
             } catch (Exception ex) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : Exception Code = 0x" + ex.HResult.ToString("X2"));
@@ -395,12 +395,12 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
 
                 if ( ex.HResult == unchecked((int)0x80070005)) {
-                    wb = (int)MPosResult.MPOS_FAIL_UNAUTHORIZED;
+                    wb = MPosResult.MPOS_FAIL_UNAUTHORIZED;
                     MPosDebug.WriteLine("BCDImplementation storeImageFile : UnauthorizedAccessException");
                 }
                 if (ex.HResult == unchecked((int)0x80070002)) {
                     MPosDebug.WriteLine("BCDImplementation storeImageFile : FileNotFoundException");
-                    wb = (int)MPosResult.MPOS_FAIL_NO_EXIST;
+                    wb = MPosResult.MPOS_FAIL_NO_EXIST;
 
                 }
             }
@@ -415,21 +415,21 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation displayImage : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation displayImage : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             List<byte> writeData = new List<byte>();
 
             writeData.AddRange(getImageDisplayCmd(imageNumber, xPos, yPos));
 
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             if (writeData.Count > 0) {
                 int writelen = await _MPosConnection.writeAsync(DeviceID, writeData.ToArray(), true, true);
                 MPosDebug.WriteLine("BCDImplementation displayImage : written bytes = " + writelen.ToString());
 
                 if (writelen <= 0) {
-                    ret = (int)MPosResult.MPOS_FAIL_WRITE;
+                    ret = MPosResult.MPOS_FAIL_WRITE;
                 }
             }
 
@@ -442,16 +442,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation clearImage : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation clearImage : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             int writelen = await _MPosConnection.writeAsync(DeviceID, getClearImageCmd(imageNumber), true, true);
             MPosDebug.WriteLine("BCDImplementation clearImage : written bytes = " + writelen.ToString());
 
             if (writelen <= 0) {
-                ret = (int)MPosResult.MPOS_FAIL_WRITE;
+                ret = MPosResult.MPOS_FAIL_WRITE;
             }
 
             MPosDebug.WriteLine("BCDImplementation clearImage : END");
@@ -464,16 +464,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation showCursor : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation showCursor : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             int writelen = await _MPosConnection.writeAsync(DeviceID, getShowCursorCmd(cursor), true, true);
             MPosDebug.WriteLine("BCDImplementation showCursor : written bytes = " + writelen.ToString());
 
             if (writelen <= 0) {
-                ret = (int)MPosResult.MPOS_FAIL_WRITE;
+                ret = MPosResult.MPOS_FAIL_WRITE;
             }
 
             MPosDebug.WriteLine("BCDImplementation showCursor : END");
@@ -486,16 +486,16 @@ namespace Plugin.TalroVik.PlatformImplementations {
             if (!IsOpen || _MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation clearScreen : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("BCDImplementation clearScreen : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
-            int ret = (int)MPosResult.MPOS_SUCCESS;
+            int ret = MPosResult.MPOS_SUCCESS;
 
             int writelen = await _MPosConnection.writeAsync(DeviceID, getClearScreenCmd(), true, true);
             MPosDebug.WriteLine("BCDImplementation clearScreen : written bytes = " + writelen.ToString());
 
             if (writelen <= 0) {
-                ret = (int)MPosResult.MPOS_FAIL_WRITE;
+                ret = MPosResult.MPOS_FAIL_WRITE;
             }
 
             MPosDebug.WriteLine("BCDImplementation clearScreen : END");

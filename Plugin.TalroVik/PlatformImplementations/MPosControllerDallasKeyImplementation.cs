@@ -83,7 +83,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"DallasKeyImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine($"DallasKeyImplementation openService : END");
-                return (int)MPosResult.MPOS_ALREADY_OPEN;
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
             return await openService(DeviceID, timeout);
         }
@@ -95,7 +95,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <returns>Method Execution Result</returns>
         public async Task<int> openService(int deviceId = 0, uint timeout = 5)
         {
-            int openResult = (int)MPosResult.MPOS_SUCCESS;
+            int openResult = MPosResult.MPOS_SUCCESS;
 
             MPosDebug.WriteLine($"DallasKeyImplementation openService : START");
             MPosDebug.WriteLine($"DallasKeyImplementation openService : ConnectionString = {_ConnectionString}");
@@ -106,7 +106,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"DallasKeyImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine($"DallasKeyImplementation openService : END");
-                return (int)MPosResult.MPOS_INVALID_PARAMETER;
+                return MPosResult.MPOS_INVALID_PARAMETER;
             }
             try
             {
@@ -135,13 +135,13 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                openResult = (int)MPosResult.MPOS_INVALID_PARAMETER;
+                openResult = MPosResult.MPOS_INVALID_PARAMETER;
             }
             else
             {
-                openResult = (int)MPosResult.MPOS_SUCCESS;
+                openResult = MPosResult.MPOS_SUCCESS;
             }
-            if (CommandMode == MPosCommandMode.TUNNEL_MODE && openResult == (int)MPosResult.MPOS_SUCCESS)
+            if (CommandMode == MPosCommandMode.TUNNEL_MODE && openResult == MPosResult.MPOS_SUCCESS)
             {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
@@ -174,7 +174,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection = null;
             }
             MPosDebug.WriteLine($"DallasKeyImplementation closeService : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
         /// <summary>
         /// Check Open Status
@@ -195,7 +195,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"DallasKeyImplementation selectCommandMode : commandMode = {commandMode}");
             CommandMode = (MPosCommandMode)commandMode;
             MPosDebug.WriteLine($"DallasKeyImplementation selectCommandMode : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
         /// <summary>
         /// Select Interface Type
@@ -213,14 +213,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _ConnectionString = address;
                 MPosDebug.WriteLine($"DallasKeyImplementation selectInterface : _ConnectionString = {_ConnectionString}");
                 MPosDebug.WriteLine($"DallasKeyImplementation selectInterface : END");
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {
                 MPosDebug.WriteLine($"DallasKeyImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             }
             MPosDebug.WriteLine($"DallasKeyImplementation selectInterface : END");
-            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+            return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
         /// <summary>
         /// Set Transaction
@@ -229,7 +229,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <returns>Method Execution Result</returns>
         public async Task<int> setTransaction(int transactionMode)
         {
-            return (int)MPosResult.MPOS_FAIL_NO_SUPPORT;
+            return MPosResult.MPOS_FAIL_NO_SUPPORT;
         }
         /// <summary>
         /// Send Data
@@ -243,7 +243,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"DallasKeyImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine($"DallasKeyImplementation directIO : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             int writeResult = 0;
             if (data != null)
@@ -255,9 +255,9 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"DallasKeyImplementation directIO : END");
             if (writeResult <= 0)
             {
-                return (int)MPosResult.MPOS_FAIL;
+                return MPosResult.MPOS_FAIL;
             }
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /// <summary>

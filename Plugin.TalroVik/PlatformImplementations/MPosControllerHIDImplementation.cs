@@ -83,7 +83,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"HIDImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine($"HIDImplementation openService : END");
-                return (int)MPosResult.MPOS_ALREADY_OPEN;
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
             return await openService(DeviceID, timeout);
         }
@@ -95,7 +95,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <returns>Method Execution Result</returns>
         public async Task<int> openService(int deviceId = 0, uint timeout = 5)
         {
-            int openResult = (int)MPosResult.MPOS_SUCCESS;
+            int openResult = MPosResult.MPOS_SUCCESS;
 
             MPosDebug.WriteLine($"HIDImplementation openService : START");
             MPosDebug.WriteLine($"HIDImplementation openService : ConnectionString = {_ConnectionString}");
@@ -106,7 +106,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"HIDImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine($"HIDImplementation openService : END");
-                return (int)MPosResult.MPOS_INVALID_PARAMETER;
+                return MPosResult.MPOS_INVALID_PARAMETER;
             }
             try
             {
@@ -135,13 +135,13 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                openResult = (int)MPosResult.MPOS_INVALID_PARAMETER;
+                openResult = MPosResult.MPOS_INVALID_PARAMETER;
             }
             else
             {
-                openResult = (int)MPosResult.MPOS_SUCCESS;
+                openResult = MPosResult.MPOS_SUCCESS;
             }
-            if (CommandMode == MPosCommandMode.TUNNEL_MODE && openResult == (int)MPosResult.MPOS_SUCCESS)
+            if (CommandMode == MPosCommandMode.TUNNEL_MODE && openResult == MPosResult.MPOS_SUCCESS)
             {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
@@ -174,7 +174,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection = null;
             }
             MPosDebug.WriteLine($"HIDImplementation closeService : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
         /// <summary>
         /// Check Open Status
@@ -195,7 +195,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"HIDImplementation selectCommandMode : commandMode = {commandMode}");
             CommandMode = (MPosCommandMode)commandMode;
             MPosDebug.WriteLine($"HIDImplementation selectCommandMode : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
         /// <summary>
         /// Select Interface Type
@@ -213,14 +213,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _ConnectionString = address;
                 MPosDebug.WriteLine($"HIDImplementation selectInterface : _ConnectionString = {_ConnectionString}");
                 MPosDebug.WriteLine($"HIDImplementation selectInterface : END");
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {
                 MPosDebug.WriteLine($"HIDImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             }
             MPosDebug.WriteLine($"HIDImplementation selectInterface : END");
-            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+            return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
         /// <summary>
         /// Set Transaction
@@ -229,7 +229,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// <returns>Method Execution Result</returns>
         public async Task<int> setTransaction(int transactionMode)
         {
-            return (int)MPosResult.MPOS_FAIL_NO_SUPPORT;
+            return MPosResult.MPOS_FAIL_NO_SUPPORT;
         }
         /// <summary>
         /// Send Data
@@ -243,7 +243,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine($"HIDImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine($"HIDImplementation directIO : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             int writeResult = 0;
             if (data != null)
@@ -255,9 +255,9 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"HIDImplementation directIO : END");
             if (writeResult <= 0)
             {
-                return (int)MPosResult.MPOS_FAIL;
+                return MPosResult.MPOS_FAIL;
             }
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /// <summary>

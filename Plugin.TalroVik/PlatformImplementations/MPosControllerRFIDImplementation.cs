@@ -43,7 +43,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("RFIDImplementation openService : MPOS_ALREADY_OPEN");
                 MPosDebug.WriteLine("RFIDImplementation openService : END");
-                return (int)MPosResult.MPOS_ALREADY_OPEN;
+                return MPosResult.MPOS_ALREADY_OPEN;
             }
             return await openService(DeviceID, timeout);
         }
@@ -60,7 +60,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("RFIDImplementation openService : MPosConnectionBuilder.Current.Build failed.");
                 MPosDebug.WriteLine("RFIDImplementation openService : END");
-                return (int)MPosResult.MPOS_FAIL_FAILURE;
+                return MPosResult.MPOS_FAIL_FAILURE;
             }
             try
             {
@@ -90,14 +90,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection.removeDeviceListUpdateEvent(onDeviceListUpdateEvent);
                 await _MPosConnection.closeAsync(10);
                 _MPosConnection = null;
-                ret = (int)MPosResult.MPOS_FAIL_FAILURE;
+                ret = MPosResult.MPOS_FAIL_FAILURE;
             }
             else
             {
-                ret = (int)MPosResult.MPOS_SUCCESS;
+                ret = MPosResult.MPOS_SUCCESS;
             }
 
-            if (CommandMode == MPosCommandMode.MPOSCOMMANDMODE_SLAVE && ret == (int)MPosResult.MPOS_SUCCESS)
+            if (CommandMode == MPosCommandMode.MPOSCOMMANDMODE_SLAVE && ret == MPosResult.MPOS_SUCCESS)
             {
                 MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
@@ -126,7 +126,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _MPosConnection = null;
             }
             MPosDebug.WriteLine("RFIDImplementation closeService : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public bool isOpen()
@@ -140,7 +140,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("RFIDImplementation selectCommandMode : commandMode = " + commandMode.ToString());
             CommandMode = (MPosCommandMode)commandMode;
             MPosDebug.WriteLine("RFIDImplementation selectCommandMode : END");
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public int selectInterface(int interfaceType, string address)
@@ -153,16 +153,16 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _ConnectionString = address;
                 MPosDebug.WriteLine("RFIDImplementation selectInterface : _ConnectionString = " + _ConnectionString);
                 MPosDebug.WriteLine("RFIDImplementation selectInterface : END");
-                return (int)MPosResult.MPOS_SUCCESS;
+                return MPosResult.MPOS_SUCCESS;
             }
             MPosDebug.WriteLine("RFIDImplementation selectInterface : MPOS_FAIL_INVALID_PARAMETER");
             MPosDebug.WriteLine("RFIDImplementation selectInterface : END");
-            return (int)MPosResult.MPOS_FAIL_INVALID_PARAMETER;
+            return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
         }
 
         public async Task<int> setTransaction(int transactionMode)
         {
-            return (int)MPosResult.MPOS_FAIL_NO_SUPPORT;
+            return MPosResult.MPOS_FAIL_NO_SUPPORT;
         }
 
         public async Task<int> directIO(byte[] data)
@@ -173,7 +173,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("RFIDImplementation directIO : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("RFIDImplementation directIO : END");
-                return (int)MPosResult.MPOS_FAIL_NO_OPEN;
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             int count = 0;
@@ -191,10 +191,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (count <= 0)
             {
-                return (int)MPosResult.MPOS_FAIL_HARDWARE_ERROR;
+                return MPosResult.MPOS_FAIL_HARDWARE_ERROR;
             }
 
-            return (int)MPosResult.MPOS_SUCCESS;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public event Action<byte[]> dataEvent;
@@ -229,7 +229,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             MPosDebug.WriteLine("RFIDImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_IDLE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.STS_IDLE);
         }
 
         private void onDisconnectedEvent()
@@ -242,7 +242,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine("RFIDImplementation onDisconnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine("RFIDImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_OFFLINE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.STS_OFFLINE);
         }
 
         private void onDataReadEvent(int deviceId, byte[] data)
@@ -270,10 +270,10 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             if (!devList.Any(x => x == DeviceID))
             {
-                statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_OFFLINE);
+                statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.STS_OFFLINE);
                 return;
             }
-            statusUpdateEvent?.Invoke((int)MPosStatusUpdateEvent.STS_IDLE);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.STS_IDLE);
         }
 
         #endregion

@@ -202,7 +202,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (CommandMode == MPosCommandMode.BGATE)
             {
                 cmd = MPosBgateCmdBuilder.getReadModeCmd((uint)DeviceID, 
-                        BgateDeviceReadMode.Details);
+                        BgateDeviceReadMode.MPOS_BGATE_DEVICE_READ_MODE_ON);
             }
             else if (DeviceID < 255)
             {
@@ -214,7 +214,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine($"ScannerImplementation onConnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine($"ScannerImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)0x00000000 /*STATUS_SCANNER_CONNECT*/);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_ONLINE);
         }
 
         private void onDisconnectedEvent()
@@ -225,7 +225,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine($"ScannerImplementation onDisconnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine($"ScannerImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)0x00000008 /*STATUS_SCANNER_DISCONNECT*/);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_OFFLINE);
         }
 
         private void onDataReadEvent(int deviceId, byte[] data)
@@ -250,10 +250,10 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             if(devList.Any(x => x == DeviceID) == false)
             {
-                statusUpdateEvent?.Invoke((uint)0x00000008 /*STATUS_SCANNER_DISCONNECT*/);
+                statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_OFFLINE);
                 return;
             }
-            statusUpdateEvent?.Invoke((uint)0x00000000 /*STATUS_SCANNER_CONNECT*/);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_ONLINE);
         }
     }
 }

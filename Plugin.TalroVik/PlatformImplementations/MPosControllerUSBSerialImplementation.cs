@@ -203,7 +203,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (CommandMode == MPosCommandMode.BGATE)
             {
                 cmd = MPosBgateCmdBuilder.getReadModeCmd((uint)DeviceID, 
-                        BgateDeviceReadMode.Details);
+                        BgateDeviceReadMode.MPOS_BGATE_DEVICE_READ_MODE_ON);
             }
             else if (DeviceID < 255)
             {
@@ -215,7 +215,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine($"USBSerialImplementation onConnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine($"USBSerialImplementation onConnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)0x00000000 /*STATUS_SCANNER_CONNECT*/);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_ONLINE);
         }
 
         private void onDisconnectedEvent()
@@ -226,7 +226,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine($"USBSerialImplementation onDisconnectedEvent : statusUpdateEvent is null");
             }
             MPosDebug.WriteLine($"USBSerialImplementation onDisconnectedEvent : fireStatusUpdateEvent");
-            statusUpdateEvent?.Invoke((uint)0x00000008 /*STATUS_SCANNER_DISCONNECT*/);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_OFFLINE);
         }
 
         private void onDataReadEvent(int deviceId, byte[] data)
@@ -251,10 +251,10 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             if(devList.Any(x => x == DeviceID) == false)
             {
-                statusUpdateEvent?.Invoke((uint)0x00000008 /*STATUS_SCANNER_DISCONNECT*/);
+                statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_OFFLINE);
                 return;
             }
-            statusUpdateEvent?.Invoke((uint)0x00000000 /*STATUS_SCANNER_CONNECT*/);
+            statusUpdateEvent?.Invoke((uint)MPosStatusUpdateEvent.MPOS_STATUS_ONLINE);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Plugin.TalroVik.Abstractions
             Bold = false;
             Color = false;
             Reverse = false;
-            CodePage = 1252;
+            CodePage = (int)MPosCodePage.MPOS_PAGE_WPC1252;
         }
         public MPosFontType FontType { get; set; }
         public MPosFontSizeWidth Width { get; set; }

@@ -357,7 +357,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
-            int wb = MPosResult.MPOS_FAIL_WRITE;
+            int ret = MPosResult.MPOS_FAIL_WRITE;
             int writtenBytes = 0;
             byte[] imgData = null;
 
@@ -385,9 +385,9 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 }
 
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : written bytes = " + writtenBytes.ToString());
-                wb = MPosResult.MPOS_SUCCESS;
+                ret = MPosResult.MPOS_SUCCESS;
                 if (imgData == null || writtenBytes != imgData.Length) {
-                    wb = MPosResult.MPOS_FAIL_WRITE;
+                    ret = MPosResult.MPOS_FAIL_WRITE;
                 }
             } catch (Exception ex) {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : Exception Code = 0x" + ex.HResult.ToString("X2"));
@@ -395,18 +395,18 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
 
                 if ( ex.HResult == unchecked((int)0x80070005)) {
-                    wb = MPosResult.MPOS_FAIL_UNAUTHORIZED;
+                    ret = MPosResult.MPOS_FAIL_UNAUTHORIZED;
                     MPosDebug.WriteLine("BCDImplementation storeImageFile : UnauthorizedAccessException");
                 }
                 if (ex.HResult == unchecked((int)0x80070002)) {
                     MPosDebug.WriteLine("BCDImplementation storeImageFile : FileNotFoundException");
-                    wb = MPosResult.MPOS_FAIL_NO_EXIST;
+                    ret = MPosResult.MPOS_FAIL_NO_EXIST;
 
                 }
             }
 
             MPosDebug.WriteLine("BCDImplementation storeImageFile : END");
-            return wb;
+            return ret;
         }
 
         public async Task<int> displayImage(int imageNumber, int xPos, int yPos) {
@@ -800,7 +800,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
         }
 
 
-        private async Task<byte[]> getPrintImageData(BitmapDecoder decoder, int width, int imageNumer) {
+        private async Task<byte[]> getPrintImageData(BitmapDecoder decoder, int width, int imageNumber) {
             MPosDebug.WriteLine("BCDImplementation getPrintImageData : START");
 
             byte[] cmd = null;
@@ -828,7 +828,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
 
                 byte[] rgbPixels = pixelDataProvider.DetachPixelData();
 
-                cmd = MPosImagePrintCommand.getEscICmd(rgbPixels, decodeWidth, decodeHeight, imageNumer, 50, 0, false, 128);
+                cmd = MPosImagePrintCommand.getEscICmd(rgbPixels, decodeWidth, decodeHeight, imageNumber, 50, 0, false, 128);
 
             } catch (Exception ex) {
                 MPosDebug.WriteLine("BCDImplementation getPrintImageData : ex = " + ex.Message);

@@ -103,7 +103,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (CommandMode == MPosCommandMode.MODE_BGATE && result == MPosResult.MPOS_SUCCESS)
             {
-                MPosConnectionBuilderImplementation.AddDevice((int)DeviceID);
+                MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
 
             MPosDebug.WriteLine("MSRImplementation openService : END");
@@ -116,7 +116,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (CommandMode == MPosCommandMode.MODE_BGATE)
             {
-                MPosConnectionBuilderImplementation.RemoveDevice((int)DeviceID);
+                MPosConnectionBuilderImplementation.RemoveDevice(DeviceID);
             }
 
             IsOpen = false;
@@ -203,7 +203,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MSRImplementation directIO : data.Length = " + data.Length.ToString());
 
-                writtenLength = await _MPosConnection.writeAsync((int)DeviceID, data, storeData: false, addHeader: true, 3000);
+                writtenLength = await _MPosConnection.writeAsync(DeviceID, data, storeData: false, addHeader: true, 3000);
 
                 MPosDebug.WriteLine("MSRImplementation directIO : written bytes = " + writtenLength.ToString());
             }

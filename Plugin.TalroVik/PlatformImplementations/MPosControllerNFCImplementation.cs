@@ -103,7 +103,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (CommandMode == MPosCommandMode.MODE_BGATE && result == MPosResult.MPOS_SUCCESS)
             {
-                MPosConnectionBuilderImplementation.AddDevice((int)DeviceID);
+                MPosConnectionBuilderImplementation.AddDevice(DeviceID);
             }
 
             MPosDebug.WriteLine("NFCImplementation openService : END");
@@ -116,7 +116,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             if (CommandMode == MPosCommandMode.MODE_BGATE)
             {
-                MPosConnectionBuilderImplementation.RemoveDevice((int)DeviceID);
+                MPosConnectionBuilderImplementation.RemoveDevice(DeviceID);
             }
 
             IsOpen = false;
@@ -204,7 +204,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("NFCImplementation directIO : data.Length = " + data.Length.ToString());
 
-                writtenLength = await _MPosConnection.writeAsync((int)DeviceID, data, storeData: false, addHeader: true, 3000);
+                writtenLength = await _MPosConnection.writeAsync(DeviceID, data, storeData: false, addHeader: true, 3000);
 
                 MPosDebug.WriteLine("NFCImplementation directIO : written bytes = " + writtenLength.ToString());
             }

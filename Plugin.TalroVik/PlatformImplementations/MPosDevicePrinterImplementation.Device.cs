@@ -67,10 +67,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                     break;
                 case MPosCodePage.MPOS_CP_FARSI:
                 case MPosCodePage.MPOS_CP_PC864_ARABIC:
-                    encodedData = Encoding.GetEncoding(437).GetBytes("NOT SUPPORTED CODEPAGE");
+                    encodedData = Encoding.GetEncoding((int)MPosCodePage.MPOS_PAGE_PC437).GetBytes("NOT SUPPORTED CODEPAGE");
                     break;
                 case MPosCodePage.MPOS_CP_GREEK:
-                    encodedData = Encoding.GetEncoding(1253).GetBytes(data);
+                    encodedData = Encoding.GetEncoding((int)MPosCodePage.MPOS_PAGE_WPC1253).GetBytes(data);
                     break;
                 default:
                     encodedData = Encoding.GetEncoding(textEncoding).GetBytes(data);
@@ -567,24 +567,24 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (await _MPosConnection.writeAsync(DeviceID, commandToWrite, true, true, TIMEOUT_3000) != 0)
             {
                 /* Since retrieving the Startcode from a stream is not efficient, we are using profile for Printer */
-                byte[] writeResult = await _DeviceDataProcessor.getDataFromMemoryStream(11, null, 2000);
+                byte[] readResult = await _DeviceDataProcessor.getDataFromMemoryStream(11, null, 2000);
 
-                if (writeResult == null)
+                if (readResult == null)
                 {
                     MPosDebug.WriteLine("PrinterImplementation checkBattStatus : writeAsync failed.");
                     MPosDebug.WriteLine("PrinterImplementation checkBattStatus : END");
                     return status;
                 }
-                readData = writeResult;
-                for (int i = 0; i < writeResult.Length; i++)
+                readData = readResult;
+                for (int i = 0; i < readResult.Length; i++)
                 {
-                    if (writeResult[i] == 0x37)
+                    if (readResult[i] == 0x37)
                     {
-                        if ((i + 1) >= writeResult.Length)
+                        if ((i + 1) >= readResult.Length)
                         {
                             break;
                         }
-                        if (writeResult[i + 1] == 0x45)
+                        if (readResult[i + 1] == 0x45)
                         {
                             indexStart = i;
                             break;
@@ -698,27 +698,27 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             byte[] commandToWrite = new byte[9] {
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ASB_ENABLE,
-                    (byte)0xFF,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ASB_ENABLE,
+                    0xFF,
 
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ID,
-                    (byte)MPosCmd.ID_DEVICE_NAME,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ID,
+                    MPosCmd.ID_DEVICE_NAME,
 
 
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ID,
-                    (byte)0x42,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ID,
+                    0x42,
                 };
             if (await _MPosConnection.writeAsync(DeviceID, commandToWrite, true, true, TIMEOUT_3000) != 0)
             {
                 try
                 {
-                    byte[] writeResult = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 1500);
-                    if (writeResult != null)
+                    byte[] readResult = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 1500);
+                    if (readResult != null)
                     {
-                        _ModelName = Encoding.ASCII.GetString(writeResult).Trim();
+                        _ModelName = Encoding.ASCII.GetString(readResult).Trim();
                         MPosDebug.WriteLine("PrinterImplementation getModelName : _ModelName = " + _ModelName, _DebugId);
                     }
 
@@ -750,21 +750,21 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             byte[] commandToWrite = new byte[6] {
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ID,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ID,
                     MPosCmd.ID_FIRMWARE_VERSION,
 
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ID,
-                    (byte)0x42,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ID,
+                    0x42,
                 };
 
             if (await _MPosConnection.writeAsync(DeviceID, commandToWrite, true, true, TIMEOUT_3000) != 0)
             {
-                byte[] writeResult = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 1500);
-                if (writeResult != null)
+                byte[] readResult = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 1500);
+                if (readResult != null)
                 {
-                    _FirmwareVersion = Encoding.ASCII.GetString(writeResult).Trim();
+                    _FirmwareVersion = Encoding.ASCII.GetString(readResult).Trim();
                 }
             }
             MPosDebug.WriteLine("PrinterImplementation getFirmwareVersion : _FirmwareVersion = " + _FirmwareVersion, _DebugId);
@@ -799,21 +799,21 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             byte[] commandToWrite = new byte[] {
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ID,
-                    (byte)MPosCmd.ID_CODEPAGE_NAME,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ID,
+                    MPosCmd.ID_CODEPAGE_NAME,
 
-                    (byte)MPosCmd.CMND_GS,
-                    (byte)MPosCmd.CMND_ID,
-                    (byte)0x42,
+                    MPosCmd.CMND_GS,
+                    MPosCmd.CMND_ID,
+                    0x42,
                 };
 
             if (await _MPosConnection.writeAsync(DeviceID, commandToWrite, true, true, TIMEOUT_3000) != 0)
             {
-                byte[] writeResult = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 1500);
-                if (writeResult != null)
+                byte[] readResult = await _DeviceDataProcessor.getDataFromMemoryStream(new byte[1], 1500);
+                if (readResult != null)
                 {
-                    _CodePageName = Encoding.ASCII.GetString(writeResult).Trim();
+                    _CodePageName = Encoding.ASCII.GetString(readResult).Trim();
                 }
             }
             MPosDebug.WriteLine("PrinterImplementation getCodePageName : _CodePageName = " + _CodePageName, _DebugId);

@@ -284,7 +284,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             Abstractions.MPosDebug.WriteLine("PrinterImplementation directIO : END", _DebugId);
 
-            return retWriteBytes > 0 ? Abstractions.MPosResult.SUCCESS : 1000;
+            return retWriteBytes > 0 ? Abstractions.MPosResult.SUCCESS : Abstractions.MPosResult.MPOS_FAIL;
         }
 
         private byte[] getEscapeCharCmd(ref string data)
@@ -721,15 +721,15 @@ namespace Plugin.TalroVik.PlatformImplementations
                     break;
             }
 
-            switch (characterset)
+            switch ((Abstractions.MPosEastAsiaCodePage)characterset)
             {
-                case 932:
+                case Abstractions.MPosEastAsiaCodePage.MPOS_CODEPAGE_SHIFTJIS:
                     cmd[2] = 1;
                     break;
 
-                case 936:
-                case 949:
-                case 950:
+                case Abstractions.MPosEastAsiaCodePage.MPOS_CODEPAGE_GB2312:
+                case Abstractions.MPosEastAsiaCodePage.MPOS_CODEPAGE_KSC5601:
+                case Abstractions.MPosEastAsiaCodePage.MPOS_CODEPAGE_BIG5:
                     cmd = null;
                     break;
 

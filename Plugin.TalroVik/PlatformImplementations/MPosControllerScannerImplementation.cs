@@ -88,7 +88,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             else
             {
-                ret = 0;
+                ret = MPosResult.MPOS_SUCCESS;
             }
 
             if ((CommandMode == MPosCommandMode.BGATE) && (ret == MPosResult.MPOS_SUCCESS))
@@ -125,7 +125,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             MPosDebug.WriteLine($"ScannerImplementation closeService : END");
 
-            return 0;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public bool isOpen()
@@ -139,7 +139,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"ScannerImplementation selectCommandMode : commandMode = {commandMode}");
             CommandMode = (MPosCommandMode)commandMode;
             MPosDebug.WriteLine($"ScannerImplementation selectCommandMode : END");
-            return 0;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public int selectInterface(int interfaceType, string address)
@@ -153,7 +153,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _ConnectionString = address;
                 MPosDebug.WriteLine($"ScannerImplementation selectInterface : _ConnectionString = {_ConnectionString}");
                 MPosDebug.WriteLine($"ScannerImplementation selectInterface : END");
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {

@@ -90,7 +90,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             else
             {
-                ret = 0;
+                ret = MPosResult.MPOS_SUCCESS;
             }
 
             if ((CommandMode == MPosCommandMode.BGATE) && (ret == MPosResult.MPOS_SUCCESS))
@@ -126,7 +126,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             MPosDebug.WriteLine($"USBSerialImplementation closeService : END");
-            return 0;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public bool isOpen()
@@ -140,7 +140,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"USBSerialImplementation selectCommandMode : commandMode = {commandMode}");
             CommandMode = (MPosCommandMode)commandMode;
             MPosDebug.WriteLine($"USBSerialImplementation selectCommandMode : END");
-            return 0;
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public int selectInterface(int interfaceType, string address)
@@ -154,7 +154,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _ConnectionString = address;
                 MPosDebug.WriteLine($"USBSerialImplementation selectInterface : _ConnectionString = {_ConnectionString}");
                 MPosDebug.WriteLine($"USBSerialImplementation selectInterface : END");
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {

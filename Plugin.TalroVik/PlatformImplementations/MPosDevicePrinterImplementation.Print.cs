@@ -22,8 +22,6 @@ namespace Plugin.TalroVik.PlatformImplementations
                 0x1d, 0x28, 0x6b, 0x03, 0x00, 0x33, 0x51, 0x30};
             var printDataMatrixSettingCmd = new byte[]{
                 0x1d, 0x28, 0x6b, 0x03, 0x00, 0x33, 0x43, 0x03, 0x1b, 0x61, 0x00};
-            var printCmd = printDataMatrixCmd;
-            var printStoreCmd = printDataMatrixStoreCmd;
 
             if (_ModelName.Contains("SRP") || _ModelName.Contains("STP") || _ModelName.Contains("BGT"))
             {
@@ -56,16 +54,16 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             var dataBytes = System.Text.Encoding.UTF8.GetBytes(data);
-            printCmd[3] = (byte)((dataBytes.Length + 3) % 256);
-            printCmd[4] = (byte)((dataBytes.Length + 3) / 256);
+            printDataMatrixCmd[3] = (byte)((dataBytes.Length + 3) % 256);
+            printDataMatrixCmd[4] = (byte)((dataBytes.Length + 3) / 256);
 
             int writtenBytes = 0;
             try
             {
-                var innerCmd = new byte[printCmd.Length + dataBytes.Length + printStoreCmd.Length];
-                Buffer.BlockCopy(printCmd, 0, innerCmd, 0, printCmd.Length);
-                Buffer.BlockCopy(dataBytes, 0, innerCmd, printCmd.Length, dataBytes.Length);
-                Buffer.BlockCopy(printStoreCmd, 0, innerCmd, printCmd.Length + dataBytes.Length, printStoreCmd.Length);
+                var innerCmd = new byte[printDataMatrixCmd.Length + dataBytes.Length + printDataMatrixStoreCmd.Length];
+                Buffer.BlockCopy(printDataMatrixCmd, 0, innerCmd, 0, printDataMatrixCmd.Length);
+                Buffer.BlockCopy(dataBytes, 0, innerCmd, printDataMatrixCmd.Length, dataBytes.Length);
+                Buffer.BlockCopy(printDataMatrixStoreCmd, 0, innerCmd, printDataMatrixCmd.Length + dataBytes.Length, printDataMatrixStoreCmd.Length);
 
                 var cmd = new byte[innerCmd.Length + printDataMatrixSettingCmd.Length];
                 Buffer.BlockCopy(printDataMatrixSettingCmd, 0, cmd, 0, printDataMatrixSettingCmd.Length);
@@ -84,7 +82,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> printQRCode(string data, int model, int alignment, int moduleSize, int eccLevel)
@@ -110,8 +108,6 @@ namespace Plugin.TalroVik.PlatformImplementations
                 0x1d, 0x28, 0x6b, 0x03, 0x00, 0x31, 0x45, 0x30,
                 0x1b, 0x61, 0x00
             };
-            var printCmd = printQRCodeCmd;
-            var printStoreCmd = printQRCodeStoreCmd;
             MPosDebug.WriteLine("PrinterImplementation printQRCode : data = " + data);
             MPosDebug.WriteLine("PrinterImplementation printQRCode : model = " + model);
             MPosDebug.WriteLine("PrinterImplementation printQRCode : alignment = " + alignment);
@@ -172,16 +168,16 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             var dataBytes = System.Text.Encoding.UTF8.GetBytes(data);
-            printCmd[3] = (byte)((dataBytes.Length + 3) % 256);
-            printCmd[4] = (byte)((dataBytes.Length + 3) / 256);
+            printQRCodeCmd[3] = (byte)((dataBytes.Length + 3) % 256);
+            printQRCodeCmd[4] = (byte)((dataBytes.Length + 3) / 256);
 
             int writtenBytes = 0;
             try
             {
-                var innerCmd = new byte[printCmd.Length + dataBytes.Length + printStoreCmd.Length];
-                Buffer.BlockCopy(printCmd, 0, innerCmd, 0, printCmd.Length);
-                Buffer.BlockCopy(dataBytes, 0, innerCmd, printCmd.Length, dataBytes.Length);
-                Buffer.BlockCopy(printStoreCmd, 0, innerCmd, printCmd.Length + dataBytes.Length, printStoreCmd.Length);
+                var innerCmd = new byte[printQRCodeCmd.Length + dataBytes.Length + printQRCodeStoreCmd.Length];
+                Buffer.BlockCopy(printQRCodeCmd, 0, innerCmd, 0, printQRCodeCmd.Length);
+                Buffer.BlockCopy(dataBytes, 0, innerCmd, printQRCodeCmd.Length, dataBytes.Length);
+                Buffer.BlockCopy(printQRCodeStoreCmd, 0, innerCmd, printQRCodeCmd.Length + dataBytes.Length, printQRCodeStoreCmd.Length);
 
                 var cmd = new byte[innerCmd.Length + printQRCodeSettingCmd.Length];
                 Buffer.BlockCopy(printQRCodeSettingCmd, 0, cmd, 0, printQRCodeSettingCmd.Length);
@@ -200,7 +196,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> printPDF417(string data, int symbology, int alignment,
@@ -232,8 +228,6 @@ namespace Plugin.TalroVik.PlatformImplementations
                 0x1d, 0x28, 0x6b, 0x03, 0x00, 0x30, 0x46, 0x00,
                 0x1b, 0x61, 0x00
             };
-            var printCmd = printPDF417Cmd;
-            var printStoreCmd = printPDF417StoreCmd;
 
             switch ((MPos2dCodeType)symbology)
             {
@@ -322,16 +316,16 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
 
             var dataBytes = System.Text.Encoding.UTF8.GetBytes(data);
-            printCmd[3] = (byte)((dataBytes.Length + 3) % 256);
-            printCmd[4] = (byte)((dataBytes.Length + 3) / 256);
+            printPDF417Cmd[3] = (byte)((dataBytes.Length + 3) % 256);
+            printPDF417Cmd[4] = (byte)((dataBytes.Length + 3) / 256);
 
             int writtenBytes = 0;
             try
             {
-                var innerCmd = new byte[printCmd.Length + dataBytes.Length + printStoreCmd.Length];
-                Buffer.BlockCopy(printCmd, 0, innerCmd, 0, printCmd.Length);
-                Buffer.BlockCopy(dataBytes, 0, innerCmd, printCmd.Length, dataBytes.Length);
-                Buffer.BlockCopy(printStoreCmd, 0, innerCmd, printCmd.Length + dataBytes.Length, printStoreCmd.Length);
+                var innerCmd = new byte[printPDF417Cmd.Length + dataBytes.Length + printPDF417StoreCmd.Length];
+                Buffer.BlockCopy(printPDF417Cmd, 0, innerCmd, 0, printPDF417Cmd.Length);
+                Buffer.BlockCopy(dataBytes, 0, innerCmd, printPDF417Cmd.Length, dataBytes.Length);
+                Buffer.BlockCopy(printPDF417StoreCmd, 0, innerCmd, printPDF417Cmd.Length + dataBytes.Length, printPDF417StoreCmd.Length);
 
                 var cmd = new byte[innerCmd.Length + printPDF417SettingCmd.Length];
                 Buffer.BlockCopy(printPDF417SettingCmd, 0, cmd, 0, printPDF417SettingCmd.Length);
@@ -350,7 +344,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> print1DBarcode(string data, int symbology, int width, int height, int alignment, int textPosition)
@@ -394,7 +388,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> printText(string data, MPosFontAttribute attribute)
@@ -492,7 +486,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> printText(byte[] data, MPosFontAttribute attribute)
@@ -524,7 +518,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> printLine(int x1, int y1, int x2, int y2, int thickness)
@@ -579,7 +573,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (writtenBytes <= 0)
                 return MPosResult.MPOS_FAIL;
             else
-                return 0;
+                return MPosResult.MPOS_SUCCESS;
         }
     }
 }

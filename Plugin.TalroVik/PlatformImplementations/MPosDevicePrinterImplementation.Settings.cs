@@ -86,7 +86,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         }
         public async Task<int> setPDFLicenseKey(string key)
         {
-            return (MPosResult.MPOS_FAIL_INVALID_DEVICE);
+            return ((int)MPosResult.MPOS_FAIL_INVALID_DEVICE);
         }
 
         public async Task<int> printPdfFile(string filePath, int startPage, int endPage, int width, int alignment, int threshold, int ditheringType, int compressType)
@@ -97,7 +97,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         private async Task<int> printPdfFile(string filePath, int startPage, int endPage, int width, int alignment, int brightness, bool isDithering, bool isCompress)
         {
             // PDF printing needs the PDF licence, and setPDFLicenseKey accepts none
-            return (MPosResult.MPOS_FAIL_INVALID_DEVICE);
+            return ((int)MPosResult.MPOS_FAIL_INVALID_DEVICE);
         }
 
         public async Task<int> setCharacterset(int characterset)
@@ -115,14 +115,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (!isValidValue)
             {
                 MPosDebug.WriteLine("PrinterImplementation setCharacterset : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_INVALID_PARAMETER);
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (!IsOpen || _MPosConnection == null)
             {
                 MPosDebug.WriteLine("PrinterImplementation setCharacterset : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation setCharacterset : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
 
             byte[] command = getCharactersetCmd(characterset);
@@ -154,20 +154,20 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (!isValidValue)
             {
                 MPosDebug.WriteLine("PrinterImplementation setTextEncoding : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_INVALID_TEXT_ENCODING);
+                return MPosResult.MPOS_FAIL_INVALID_TEXT_ENCODING;
             }
 
             if (!IsOpen || _MPosConnection == null)
             {
                 MPosDebug.WriteLine("PrinterImplementation setTextEncoding : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation setTextEncoding : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             _TextEncoding = textEncoding;
             MPosDebug.WriteLine("PrinterImplementation setTextEncoding : TextEncoding = " + _TextEncoding.ToString(), _DebugId);
             MPosDebug.WriteLine("PrinterImplementation setTextEncoding : END", _DebugId);
 
-            return (MPosResult.MPOS_SUCCESS);
+            return MPosResult.MPOS_SUCCESS;
         }
 
         /// Set the printer international character set
@@ -199,14 +199,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (!isValidValue)
             {
                 MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_INVALID_PARAMETER);
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             if (!IsOpen || _MPosConnection == null)
             {
                 MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation setInternationalCharacterset : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             byte[] cmd = { 0x1B, 0x52, 0x00 };
             cmd[2] = (byte)internationalCharacterset;
@@ -218,7 +218,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 return MPosResult.MPOS_FAIL;
             }
 
-            return (MPosResult.MPOS_SUCCESS);
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> setPagemode(int pageMode)
@@ -229,14 +229,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : END");
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("PrinterImplementation setPagemode : setPagemode = " + pageMode.ToString());
             if (!(Enum.GetValues(typeof(MPosPageMode)).Cast<int>().Any(x => x == pageMode)))
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : MPOS_FAIL_INVALID_PARAMETER");
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : END");
-                return (MPosResult.MPOS_FAIL_INVALID_PARAMETER);
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             bool newState = Convert.ToBoolean(pageMode);
@@ -260,7 +260,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 _MPosConnection.setBufferStored(new byte[] { 0x1B, 0x4C }, true);
                 MPosDebug.WriteLine("PrinterImplementation setPagemode : END");
-                return (MPosResult.MPOS_SUCCESS);
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {
@@ -279,7 +279,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePrintArea : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePrintArea : END");
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             if (!(_MPosConnection._PageModeInOut))
             {
@@ -305,7 +305,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             MPosDebug.WriteLine("PrinterImplementation setPagemodePrintArea : END");
 
-            return (MPosResult.MPOS_SUCCESS);
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public int setPagemodeDirection(int direction)
@@ -315,7 +315,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : END");
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             if (!(_MPosConnection._PageModeInOut))
             {
@@ -337,12 +337,12 @@ namespace Plugin.TalroVik.PlatformImplementations
                     break;
                 default:
                     MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : END");
-                    return (MPosResult.MPOS_FAIL_INVALID_PARAMETER);
+                    return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             MPosDebug.WriteLine("PrinterImplementation setPagemodeDirection : END");
 
-            return (MPosResult.MPOS_SUCCESS);
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public int setPagemodePosition(int x, int y)
@@ -352,7 +352,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePosition : MPOS_FAIL_NO_OPEN");
                 MPosDebug.WriteLine("PrinterImplementation setPagemodePosition : END");
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             if (!(_MPosConnection._PageModeInOut))
             {
@@ -371,7 +371,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             _MPosConnection.setBufferStored(cmd, true);
             MPosDebug.WriteLine("PrinterImplementation setPagemodePosition : END");
 
-            return (MPosResult.MPOS_SUCCESS);
+            return MPosResult.MPOS_SUCCESS;
         }
 
         public async Task<int> setTransaction(int transactionMode)
@@ -382,14 +382,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : MPOS_FAIL_NO_OPEN", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_NO_OPEN);
+                return MPosResult.MPOS_FAIL_NO_OPEN;
             }
             MPosDebug.WriteLine("PrinterImplementation setTransaction : transactionMode = " + transactionMode.ToString(), _DebugId);
             if (!(Enum.GetValues(typeof(MPosTransactionMode)).Cast<int>().Any(x => x == transactionMode)))
             {
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : MPOS_FAIL_INVALID_PARAMETER", _DebugId);
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : END", _DebugId);
-                return (MPosResult.MPOS_FAIL_INVALID_PARAMETER);
+                return MPosResult.MPOS_FAIL_INVALID_PARAMETER;
             }
 
             bool newState = Convert.ToBoolean(transactionMode);
@@ -411,7 +411,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             if (_MPosConnection._TransactionModeInOut)
             {
                 MPosDebug.WriteLine("PrinterImplementation setTransaction : END", _DebugId);
-                return (MPosResult.MPOS_SUCCESS);
+                return MPosResult.MPOS_SUCCESS;
             }
             else
             {

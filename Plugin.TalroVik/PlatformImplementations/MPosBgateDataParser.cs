@@ -62,14 +62,14 @@ namespace Plugin.TalroVik.PlatformImplementations
 					subArray = MPosByteArrayHelper.getSubDataArray(readArrayCopied, positions[i], readArrayCopied.Length);
 
 					if (subArray.Length <= 6)
-					{ // CyroVia 패킷 헤더 6bytes 조차 제대로 받지 못했음. 추가로 받는 데이터 있을 시 이어 붙여 처리함.
+					{ // B-gate 패킷 헤더 6bytes 조차 제대로 받지 못했음. 추가로 받는 데이터 있을 시 이어 붙여 처리함.
 						MPosDebug.WriteLine($@"MPosBgateDataParser dataEnqueue : NEED MORE DATA-1");
 						_MemStream.Write(subArray, 0, subArray.Length);
 						break;
 					}
 
 					if (subArray.Length < (subArray[4] * 256 + subArray[5] + 6))
-					{ // CYROVIA 패킷의 전체 길이만큼 제대로 받지 못했음. 추가로 받는 데이터 있을 시 이어 붙여 처리함.
+					{ // B-gate 패킷의 전체 길이만큼 제대로 받지 못했음. 추가로 받는 데이터 있을 시 이어 붙여 처리함.
 						MPosDebug.WriteLine($@"MPosBgateDataParser dataEnqueue : subArray.Length = {subArray.Length}, size needed = {subArray[4] * 256 + subArray[5]}{6}");
 						MPosDebug.WriteLine($@"MPosBgateDataParser dataEnqueue : NEED MORE DATA-2");
 						_MemStream.Write(subArray, 0, subArray.Length);

@@ -162,9 +162,9 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 if (_ConnectionType == MPosInterfaceType.TYPE_BLUETOOTH_RFCOMM)
                 {
-                    bool checkPermisson = await MPosRfcommBluetoothHelper.checkBluetoothPermission(hostName);
+                    bool checkPermission = await MPosRfcommBluetoothHelper.checkBluetoothPermission(hostName);
 
-                    if (checkPermisson == false)
+                    if (checkPermission == false)
                     {
                         MPosDebug.WriteLine("ConnectionImplementation connectSocketAsync : NO PERMISSION", _DebugId);
                         MPosDebug.WriteLine("ConnectionImplementation connectSocketAsync : END", _DebugId);
@@ -887,7 +887,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                     foreach (byte each in received.OrderBy(x => x).ToArray())
                     {
-                        _DeviceIdList.Add((int)each);
+                        _DeviceIdList.Add(each);
                     }
 
                     _DevListUpdateEvent?.Invoke(getAllDeviceId());

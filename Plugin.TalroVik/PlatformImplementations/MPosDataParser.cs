@@ -61,7 +61,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 			return false;
 		}
 
-		protected bool is2stASB(byte dbData)
+		protected bool is2ndASB(byte dbData)
 		{
 			switch (dbData)
 			{
@@ -78,7 +78,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 			return false;
 		}
 
-		protected bool is3stASB(byte dbData)
+		protected bool is3rdASB(byte dbData)
 		{
 			switch (dbData)
 			{
@@ -92,7 +92,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 			return false;
 		}
 
-		protected bool is4stASB(byte dbData)
+		protected bool is4thASB(byte dbData)
 		{
 			switch (dbData)
 			{
@@ -109,9 +109,9 @@ namespace Plugin.TalroVik.PlatformImplementations
 			switch (np)
 			{
 				case 0: return is1stASB(dbByte);
-				case 1: return is2stASB(dbByte);
-				case 2: return is3stASB(dbByte);
-				case 3: return is4stASB(dbByte);
+				case 1: return is2ndASB(dbByte);
+				case 2: return is3rdASB(dbByte);
+				case 3: return is4thASB(dbByte);
 			}
 			return false;
 		}

@@ -106,8 +106,8 @@ namespace Plugin.TalroVik.PlatformImplementations
 				if (positions.Count > 0)
 				{
 					responseArray = responseSrc.Take(positions.First()).ToArray();
-					var newStuff = responseSrc.Skip(positions.First() + expectedData.Length).Take(responseSrc.Length).ToArray();
-					_DataStream.Write(newStuff, 0, newStuff.Length);
+					var remainingData = responseSrc.Skip(positions.First() + expectedData.Length).Take(responseSrc.Length).ToArray();
+					_DataStream.Write(remainingData, 0, remainingData.Length);
 				}
 				else
 				{
@@ -162,8 +162,8 @@ namespace Plugin.TalroVik.PlatformImplementations
 				if (expectedDataLength > 0)
 				{
 					responseArray = responseSrc.Take(expectedDataLength).ToArray();
-					var newStuff = responseSrc.Skip(expectedDataLength).Take(responseSrc.Length).ToArray();
-					_DataStream.Write(newStuff, 0, newStuff.Length);
+					var remainingData = responseSrc.Skip(expectedDataLength).Take(responseSrc.Length).ToArray();
+					_DataStream.Write(remainingData, 0, remainingData.Length);
 				}
 				else
 				{

@@ -89,7 +89,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("getRfcommId : START");
 
             ObservableCollection<MPosRfcommDevice> resultCollection = null;
-            var rfcommId = (string)null;
+            string rfcommId = null;
             resultCollection = await MposRfcommDeviceWatcher.getRfcommDeviceCollection();
             if (resultCollection == null)
             {

@@ -12,9 +12,9 @@ namespace Plugin.TalroVik.PlatformImplementations
     internal class MPosDeviceScannerImplementation : Plugin.TalroVik.Abstractions.MPosControllerScanner, Plugin.TalroVik.Abstractions.MPosControllerDevices
     {
         /// <summary>
-        /// mPoScanner
+        /// mPosScanner
         /// </summary>
-        public Com.Bixolon.Mpos.MPosControllerScanner mPoScanner;
+        public Com.Bixolon.Mpos.MPosControllerScanner mPosScanner;
 
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             this.ConnectionString = "";
             this.MPosConnection = null;
 
-            mPoScanner = new Com.Bixolon.Mpos.MPosControllerScanner();
+            mPosScanner = new Com.Bixolon.Mpos.MPosControllerScanner();
         }
 
         /// <summary>
@@ -127,11 +127,11 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             long result = 0;
 
-            if(mPoScanner != null)
+            if(mPosScanner != null)
             {
                 try
                 {
-                    result = mPoScanner.OpenService(deviceId, (int) timeout, Android.App.Application.Context);
+                    result = mPosScanner.OpenService(deviceId, (int) timeout, Android.App.Application.Context);
                 }
                 catch (Exception ex)
                 {
@@ -148,7 +148,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             else
             {
-                MPosDebug.WriteLine("mPoScanner == null");
+                MPosDebug.WriteLine("mPosScanner == null");
             }
 
             return (int)result;
@@ -165,11 +165,11 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             long result = 0;
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
                 try
                 {
-                    result = mPoScanner.OpenService(Android.App.Application.Context);
+                    result = mPosScanner.OpenService(Android.App.Application.Context);
                 }
                 catch (Exception ex)
                 {
@@ -186,7 +186,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             else
             {
-                MPosDebug.WriteLine("mPoScanner == null");
+                MPosDebug.WriteLine("mPosScanner == null");
             }
 
             return (int)result;
@@ -207,15 +207,15 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 this.statusUpdateEvent = null;
 
-                if (mPoScanner != null)
+                if (mPosScanner != null)
                 {
                     enableDataEvent(false);
 
-                    result = mPoScanner.CloseService((int)closeTimeout);
+                    result = mPosScanner.CloseService((int)closeTimeout);
                 }
                 else
                 {
-                    MPosDebug.WriteLine("mPoScanner == null");
+                    MPosDebug.WriteLine("mPosScanner == null");
                 }
             }
             catch (Exception ex)
@@ -327,9 +327,9 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             bool result = false;
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
-                result = mPoScanner.IsOpen;
+                result = mPosScanner.IsOpen;
             }
 
             return result;
@@ -348,13 +348,13 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             long result = 0;
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
-                result = mPoScanner.SelectCommandMode(commandMode);
+                result = mPosScanner.SelectCommandMode(commandMode);
             }
             else
             {
-                MPosDebug.WriteLine("mPoScanner == null");
+                MPosDebug.WriteLine("mPosScanner == null");
             }
 
             MPosDebug.WriteLine("ScannerImplementation selectCommandMode : END");
@@ -376,13 +376,13 @@ namespace Plugin.TalroVik.PlatformImplementations
 
             long result = 0;
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
-                result = mPoScanner.SelectInterface(interfaceType, address);
+                result = mPosScanner.SelectInterface(interfaceType, address);
             }
             else
             {
-                MPosDebug.WriteLine("mPoScanner == null");
+                MPosDebug.WriteLine("mPosScanner == null");
             }
 
             MPosDebug.WriteLine("ScannerImplementation selectInterface : END");
@@ -399,9 +399,9 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             long result = 0;
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
-               result = mPoScanner.DirectIO(data);
+               result = mPosScanner.DirectIO(data);
             }
 
             return (int)result;
@@ -416,9 +416,9 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             long result = 0;
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
-                result = mPoScanner.SetTransaction(transactionMode);
+                result = mPosScanner.SetTransaction(transactionMode);
             }
 
             return (int)result;
@@ -433,9 +433,9 @@ namespace Plugin.TalroVik.PlatformImplementations
         private async Task<byte[]> getOccuredData()
         {
 
-            if (mPoScanner != null)
+            if (mPosScanner != null)
             {
-                Byte[] dataBuffer = mPoScanner.GetOccuredData();
+                Byte[] dataBuffer = mPosScanner.GetOccuredData();
 
                 if(dataBuffer != null)
                 {

@@ -175,7 +175,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             try
             {
-                CancelPrinterdataEventTask();
+                CancelDataEventTask();
             }
             catch (Exception ex)
             {
@@ -187,14 +187,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _dataEventCts = new CancellationTokenSource();
                 _dataEventTask = Task.Run(() =>
                 {
-                    PrinterdataEventTask(_dataEventCts.Token);
+                    DataEventTask(_dataEventCts.Token);
                 });
             }
         }
 
-        private void CancelPrinterdataEventTask()
+        private void CancelDataEventTask()
         {
-            MPosDebug.WriteLine("MPosDeviceNFCImplementation CancelPrinterdataEventTask : START");
+            MPosDebug.WriteLine("MPosDeviceNFCImplementation CancelDataEventTask : START");
             try
             {
                 if (_dataEventCts != null)
@@ -208,17 +208,17 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             catch (Exception ex)
             {
-                MPosDebug.WriteLine("MPosDeviceNFCImplementation CancelPrinterdataEventTask : ex = " + ex.Message);
+                MPosDebug.WriteLine("MPosDeviceNFCImplementation CancelDataEventTask : ex = " + ex.Message);
             }
             finally
             {
                 _dataEventCts = null;
                 _dataEventTask = null;
             }
-            MPosDebug.WriteLine("MPosDeviceNFCImplementation CancelPrinterdataEventTask : END");
+            MPosDebug.WriteLine("MPosDeviceNFCImplementation CancelDataEventTask : END");
         }
 
-        private async void PrinterdataEventTask(CancellationToken token)
+        private async void DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceNFCImplementation dataEvent : START");
             try

@@ -165,7 +165,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             try
             {
-                CancelPrinterdataEventTask();
+                CancelDataEventTask();
             }
             catch (Exception e)
             {
@@ -177,14 +177,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MPosDeviceRFIDImplementation enableDataEvent : START");
                 _dataEventCts = new CancellationTokenSource();
-                _dataEventTask = Task.Run(() => PrinterdataEventTask(_dataEventCts.Token));
+                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
             }
         }
 
 
-        void CancelPrinterdataEventTask()
+        void CancelDataEventTask()
         {
-            MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelPrinterdataEventTask : START");
+            MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelDataEventTask : START");
 
 
             try
@@ -198,7 +198,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             catch (Exception e)
             {
-                MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelPrinterdataEventTask : ex = " + e.Message);
+                MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelDataEventTask : ex = " + e.Message);
 
             }
             finally
@@ -207,10 +207,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _dataEventTask = null;
             }
 
-            MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelPrinterdataEventTask : END");
+            MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelDataEventTask : END");
         }
 
-        async void PrinterdataEventTask(CancellationToken token)
+        async void DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceRFIDImplementation dataEvent : START");
 

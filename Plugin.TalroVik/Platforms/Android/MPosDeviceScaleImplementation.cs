@@ -167,7 +167,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             try
             {
-                CancelPrinterdataEventTask();
+                CancelDataEventTask();
             }
             catch (Exception e)
             {
@@ -179,14 +179,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MPosDeviceScaleImplementation enableDataEvent : START");
                 _dataEventCts = new CancellationTokenSource();
-                _dataEventTask = Task.Run(() => PrinterdataEventTask(_dataEventCts.Token));
+                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
             }
         }
 
 
-        void CancelPrinterdataEventTask()
+        void CancelDataEventTask()
         {
-            MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelPrinterdataEventTask : START");
+            MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelDataEventTask : START");
 
 
             try
@@ -200,7 +200,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             catch (Exception e)
             {
-                MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelPrinterdataEventTask : ex = " + e.Message);
+                MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelDataEventTask : ex = " + e.Message);
 
             }
             finally
@@ -209,10 +209,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _dataEventTask = null;
             }
 
-            MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelPrinterdataEventTask : END");
+            MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelDataEventTask : END");
         }
 
-        async void PrinterdataEventTask(CancellationToken token)
+        async void DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceScaleImplementation dataEvent : START");
 

@@ -236,7 +236,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             try
             {
-                CancelPrinterdataEventTask();
+                CancelDataEventTask();
             }
             catch (Exception ex)
             {
@@ -249,16 +249,16 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 _dataEventCts = new CancellationTokenSource();
 
-                _dataEventTask = Task.Run(() => PrinterdataEventTask(_dataEventCts.Token));
+                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
             }
         }
 
         /// <summary>
-        /// CancelPrinterdataEventTask
+        /// CancelDataEventTask
         /// </summary>
-        private void CancelPrinterdataEventTask()
+        private void CancelDataEventTask()
         {
-            MPosDebug.WriteLine("MPosDeviceScannerImplementation CancelPrinterdataEventTask : START");
+            MPosDebug.WriteLine("MPosDeviceScannerImplementation CancelDataEventTask : START");
 
             try
             {
@@ -273,7 +273,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             catch (Exception ex)
             {
-                MPosDebug.WriteLine("MPosDeviceScannerImplementation CancelPrinterdataEventTask : ex = " + ex.Message);
+                MPosDebug.WriteLine("MPosDeviceScannerImplementation CancelDataEventTask : ex = " + ex.Message);
             }
             finally
             {
@@ -281,14 +281,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _dataEventTask = null;
             }
 
-            MPosDebug.WriteLine("MPosDeviceScannerImplementation CancelPrinterdataEventTask : END");
+            MPosDebug.WriteLine("MPosDeviceScannerImplementation CancelDataEventTask : END");
         }
 
         /// <summary>
-        /// PrinterdataEventTask
+        /// DataEventTask
         /// </summary>
         /// <param name="token"></param>
-        private async void PrinterdataEventTask(CancellationToken token)
+        private async void DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceScannerImplementation dataEvent : START");
 

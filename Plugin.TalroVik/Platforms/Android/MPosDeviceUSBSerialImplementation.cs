@@ -237,7 +237,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         {
             try
             {
-                CancelPrinterdataEventTask();
+                CancelDataEventTask();
             }
             catch (Exception ex)
             {
@@ -250,16 +250,16 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 _dataEventCts = new CancellationTokenSource();
 
-                _dataEventTask = Task.Run(() => PrinterdataEventTask(_dataEventCts.Token));
+                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
             }
         }
 
         /// <summary>
-        /// CancelPrinterdataEventTask
+        /// CancelDataEventTask
         /// </summary>
-        private void CancelPrinterdataEventTask()
+        private void CancelDataEventTask()
         {
-            MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation CancelPrinterdataEventTask : START");
+            MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation CancelDataEventTask : START");
 
             try
             {
@@ -274,7 +274,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             }
             catch (Exception ex)
             {
-                MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation CancelPrinterdataEventTask : ex = " + ex.Message);
+                MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation CancelDataEventTask : ex = " + ex.Message);
             }
             finally
             {
@@ -282,14 +282,14 @@ namespace Plugin.TalroVik.PlatformImplementations
                 _dataEventTask = null;
             }
 
-            MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation CancelPrinterdataEventTask : END");
+            MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation CancelDataEventTask : END");
         }
 
         /// <summary>
-        /// PrinterdataEventTask
+        /// DataEventTask
         /// </summary>
         /// <param name="token"></param>
-        private async void PrinterdataEventTask(CancellationToken token)
+        private async void DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation dataEvent : START");
 

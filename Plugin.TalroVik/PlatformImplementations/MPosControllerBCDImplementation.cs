@@ -630,7 +630,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 case MPosCodePage.CODE_PAGE_NORDIC:
                     command[2] = 0x05;
                     break;
-                case MPosCodePage.CODE_PAGE_WINBALTTIC:
+                case MPosCodePage.MPOS_CODEPAGE_WPC1252:
                     command[2] = 0x10;
                     break;
                 case MPosCodePage.CODE_PAGE_CYRILLIC:
@@ -663,7 +663,7 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 case MPosCodePage.CODE_PAGE_FARSI_DIES:
                     command[2] = 0x1B;
                     break;
-                case MPosCodePage.CODE_PAGE_TURKEY_KAZAKORI:
+                case MPosCodePage.MPOS_CODEPAGE_WPC1251:
                     command[2] = 0x1C;
                     break;
                 case MPosCodePage.CODE_PAGE_GREEK_A:
@@ -705,19 +705,19 @@ namespace Plugin.TalroVik.PlatformImplementations {
                 case MPosCodePage.CODE_PAGE_VIETNAM:
                     command[2] = 0x33;
                     break;
-                case MPosCodePage.CODE_PAGE_UNDEFINED:
+                case MPosCodePage.MPOS_CODEPAGE_THAI42:
                     command[2] = 0x17;
                     break;
-                case MPosCodePage.CODE_PAGE_IRUIA:
+                case MPosCodePage.MPOS_CODEPAGE_THAI14:
                     command[2] = 0x1F;
                     break;
-                case MPosCodePage.CODE_PAGE_GREMIR:
+                case MPosCodePage.MPOS_CODEPAGE_THAI11:
                     command[2] = 0x22;
                     break;
-                case MPosCodePage.CODE_PAGE_FDDIS:
+                case MPosCodePage.MPOS_CODEPAGE_THAI18:
                     command[2] = 0x23;
                     break;
-                case MPosCodePage.CODE_PAGE_UKIS:
+                case MPosCodePage.MPOS_CODEPAGE_THAI16:
                     command[2] = 0x27;
                     break;
                 default:

@@ -37,7 +37,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         }
         #endregion Constructor
 
-        #region utility for match unit
+        #region Open, close and interface selection
         public async Task<int> openService(uint timeout = 5)
         {
             if (IsOpen)

@@ -417,8 +417,8 @@ namespace Plugin.TalroVik.Abstractions
                 string numStr = Regex.Match(data, @"\d+").Value;
                 if ((numStr.Length + 2) <= data.Length)
                 {
-                    string count2String = data.Substring(numStr.Length, 2);
-                    switch (count2String)
+                    string suffix = data.Substring(numStr.Length, 2);
+                    switch (suffix)
                     {
                         case "lF":
                             data = data.Substring(numStr.Length + 2, data.Length - (numStr.Length + 2));
@@ -478,8 +478,8 @@ namespace Plugin.TalroVik.Abstractions
                 }
                 if ((numStr.Length + 1) <= data.Length)
                 {
-                    string count = data.Substring(numStr.Length, 1);
-                    switch (count)
+                    string suffix = data.Substring(numStr.Length, 1);
+                    switch (suffix)
                     {
                         case "P":
                             data = data.Substring(numStr.Length + 1, data.Length - (numStr.Length + 1));

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.IO;
-using System.Diagnostics;
 
 namespace Plugin.TalroVik.Abstractions
 {

@@ -66,8 +66,9 @@ namespace Plugin.TalroVik.Tests
 
             peer.CloseConnections();
             peer.ClearReceived();
-            // the connection comes back, and the open printer sends its read mode again
-            await Peer.Until(() => peer.Received.Length > 0, 10000);
+            // the connection comes back, and the open printer sends its read mode again (not the absent one's, which may arrive late)
+            byte[] readMode = { (byte)'B', (byte)'X', (byte)'L', 0x00, 0x00, 0x05, 0x08, 0x7E, 0x52, 10, 0x01 };
+            await Peer.Until(() => MPosByteArrayHelper.searchBytePattern(readMode, peer.Received).Count > 0, 10000);
             Assert.Equal(0, await printer.printText("A", null));
             Assert.EndsWith("A", System.Text.Encoding.ASCII.GetString(await sent(peer, 1, true)));
             await printer.closeService();

@@ -40,6 +40,8 @@ namespace Plugin.TalroVik.Abstractions
             logFileFullPath = Path.Combine(logDirFullPath, "log");
             MPosDebug.WriteLine("Creating log file at " + logFileFullPath);
 
+            streamWrite?.Dispose();
+            streamWrite = null;
             fileStream = new FileStream(logFileFullPath + "_" + dateStampFileFormat + ".txt", FileMode.CreateNew);
             streamWrite = new StreamWriter(fileStream, Encoding.UTF8);
         }

@@ -142,7 +142,7 @@ namespace Plugin.TalroVik.Abstractions
             }
 
             width = width < 1 ? 1 : width;
-            width = width > 7 ? 6 : width;
+            width = width > 6 ? 6 : width;
             PrintBarcode[5] = (byte)width;
 
             height = height < 1 ? 1 : height;
@@ -208,7 +208,7 @@ namespace Plugin.TalroVik.Abstractions
                 if (splitString.Length == 0) continue;
                 if (splitString.Substring(0, 1).CompareTo("C") != 0)
                 {
-                    splitData = Encoding.UTF8.GetBytes("{" + splitString);
+                    splitData = Encoding.UTF8.GetBytes((resultData == null && !data.StartsWith("{") ? "" : "{") + splitString);
                 }
                 else
                 {

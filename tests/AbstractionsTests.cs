@@ -54,6 +54,11 @@ namespace Plugin.TalroVik.Tests
             // parts in other subsets stay, each in order
             cmd = MPosEscPosCmdBuilder.getPrint1DBarcodeCmd("{BNo{C1234", (int)MPos1dCodeType.MPOS_BARCODE_CODE128, 2, 50, 0, 0);
             Assert.Equal(new byte[] { 0x08, 0x7B, 0x42, 0x4E, 0x6F, 0x7B, 0x43, 0x0C, 0x22 }, cmd.Skip(18));
+            // text before the first brace is sent as it is
+            cmd = MPosEscPosCmdBuilder.getPrint1DBarcodeCmd("No{C1234", (int)MPos1dCodeType.MPOS_BARCODE_CODE128, 7, 50, 0, 0);
+            Assert.Equal(new byte[] { 0x06, 0x4E, 0x6F, 0x7B, 0x43, 0x0C, 0x22 }, cmd.Skip(18));
+            // module width 7 is held at 6, as 9 is
+            Assert.Equal(6, cmd[5]);
         }
 
         [Fact]
@@ -122,8 +127,16 @@ namespace Plugin.TalroVik.Tests
             Assert.False(File.Exists(oldLog));
             Assert.True(File.Exists(oldOther));
             var created = Directory.GetFiles(logs, "log_*.txt").Single();
-            using var reader = new StreamReader(new FileStream(created, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
-            Assert.EndsWith("(id1),\ta.b", reader.ReadToEnd().TrimEnd());
+            using (var reader = new StreamReader(new FileStream(created, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                Assert.EndsWith("(id1),\ta.b", reader.ReadToEnd().TrimEnd());
+            }
+
+            // a new log a second later lets go of the one before
+            Thread.Sleep(1100);
+            MPosDebug.CreateLogFile(folder);
+            using var first = new FileStream(created, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+            Assert.Equal(2, Directory.GetFiles(logs, "log_*.txt").Length);
         }
 
         [Theory]

@@ -92,6 +92,37 @@ namespace Plugin.TalroVik.Tests
         }
 
         [Fact]
+        public async Task AWriteThatTimesOutCountsOnlyWhatWasSent()
+        {
+            // the device takes the connection but reads nothing, so a later piece of a long write times out
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var accepted = listener.AcceptSocketAsync();
+            var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, "127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port, 0);
+            Assert.True(await connection.openAsync(MPosDeviceType.TYPE_SCANNER, 2));
+            using var device = await accepted;
+
+            int written = await connection.writeAsync(40, new byte[32 * 1024 * 1024], true, true, 500);
+
+            var received = new MemoryStream();
+            var buffer = new byte[65536];
+            device.ReceiveTimeout = 500;
+            try
+            {
+                for (int n; (n = device.Receive(buffer)) > 0;)
+                {
+                    received.Write(buffer, 0, n);
+                }
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+            }
+            Assert.InRange(written, 1024, Peer.DirectFrames(received.ToArray()).Sum(x => x.Payload.Length));
+            await connection.closeAsync();
+            listener.Stop();
+        }
+
+        [Fact]
         public async Task DataStatusAndDeviceListReachTheirSubscribers()
         {
             using var peer = Peer.Start(true);
@@ -171,6 +202,7 @@ namespace Plugin.TalroVik.Tests
                 connection._TransactionModeInOut = true;
                 Assert.Equal(2, await connection.writeAsync(40, new byte[] { 1, 2 }));
                 Assert.Equal(1, await connection.writeAsync(40, new byte[] { 3 }));
+                connection.setBufferStored(null);
                 await Task.Delay(300);
                 Assert.Empty(peer.To(40));
 
@@ -186,13 +218,15 @@ namespace Plugin.TalroVik.Tests
         }
 
         [Fact]
-        public async Task PeerClosingFiresDisconnected()
+        public async Task PeerClosingFiresDisconnectedAndTheReconnectFiresConnectedOnce()
         {
             using var peer = Peer.Start();
             var connection = MPosConnectionBuilderImplementation.Build(MPosInterfaceType.TYPE_ETHERNET, peer.Address(), 0);
-            int disconnected = 0;
+            int disconnected = 0, connected = 0;
             Action onDisconnected = () => disconnected++;
+            Action onConnected = () => connected++;
             connection.addDisconnectedEvent(onDisconnected);
+            connection.addConnectedEvent(onConnected);
 
             try
             {
@@ -200,10 +234,14 @@ namespace Plugin.TalroVik.Tests
                 await Task.Delay(200);
                 peer.CloseConnections();
                 await Peer.Until(() => disconnected > 0);
+                await Peer.Until(() => connected > 1, 10000);
+                await Task.Delay(500);
+                Assert.Equal(2, connected);
             }
             finally
             {
                 connection.removeDisconnectedEvent(onDisconnected);
+                connection.removeConnectedEvent(onConnected);
                 peer.Dispose();
                 await connection.closeAsync();
             }

@@ -57,6 +57,7 @@ namespace Plugin.TalroVik.Tests
             var controller = await open(peer, type, mode);
 
             Assert.True(controller.isOpen());
+            Assert.Equal(MPosResult.MPOS_ALREADY_OPEN, await controller.openService(40, 3));
             byte[] readMode = { 0x08, 0x7E, 0x52, 40, 0x01 };
             byte[] expected = bgate ? new byte[] { (byte)'B', (byte)'X', (byte)'L', 0x00, 0x00, 0x05 }.Concat(readMode).ToArray() : readMode;
             await Peer.Until(() => Peer.DirectFrames(peer.Received).Count == 0 && MPosByteArrayHelper.searchBytePattern(expected, peer.Received).Count > 0);

@@ -81,6 +81,10 @@ namespace Plugin.TalroVik.Tests
             printer.selectInterface((int)MPosInterfaceType.TYPE_ETHERNET, Peer.DeadAddress());
 
             Assert.Equal(MPosResult.MPOS_FAIL_OPEN, await printer.openService(10, 1));
+            // a device whose model is of no supported family is not taken as open
+            using var peer = Peer.Start(false, "XP-58");
+            printer.selectInterface((int)MPosInterfaceType.TYPE_ETHERNET, peer.Address());
+            Assert.Equal(MPosResult.MPOS_FAIL_OPEN, await printer.openService(10, 3));
             var results = new[]
             {
                 await printer.printText("x", null), await printer.printText(new byte[] { 1 }, null),
@@ -231,7 +235,9 @@ namespace Plugin.TalroVik.Tests
             peer.SetStatus(new byte[] { 0x30, 0x20, 0x00, 0x00 });
             uint coverOverheat = (uint)(MPosPrinterStatus.MPOS_STATUS_COVER_CLOSE | MPosPrinterStatus.MPOS_STATUS_OVERHEAT);
             await Peer.Until(() => statuses.Contains(coverOverheat));
+            int seen = statuses.Count;
             Assert.Equal(coverOverheat, await printer.checkPrinterStatus());
+            Assert.Equal(seen + 1, statuses.Count);
 
             peer.CloseConnections();
             await Peer.Until(() => statuses.Last() == (uint)MPosPrinterStatus.MPOS_STATUS_OFFLINE);
@@ -248,6 +254,10 @@ namespace Plugin.TalroVik.Tests
 
             Assert.Equal((uint)MPosPrinterStatus.MPOS_STATUS_BATT_MIDDLE, await printer.checkBattStatus());
             Assert.Equal(new byte[] { 0x1D, 0x49, 0x62, 0x1D, 0x49, 0x42 }, peer.To(10));
+            // earlier bytes push the reply's marker to the end of what is read: no answer, not a crash
+            peer.SendData(10, System.Text.Encoding.ASCII.GetBytes("AAAAAAAAA"));
+            await Task.Delay(300);
+            Assert.Equal((uint)MPosResult.MPOS_OK, await printer.checkBattStatus());
             await printer.closeService();
         }
 

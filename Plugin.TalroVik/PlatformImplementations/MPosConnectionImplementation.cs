@@ -593,6 +593,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                             MPosDebug.WriteLine("ConnectionImplementation writeSocketAsync : ex = " + e.Message + ", ex.HResult = " + e.HResult.ToString("X2"), _DebugId);
 
                             restWriteCount = 0;
+                            writeCount = 0;
                         }
                     }
 
@@ -883,12 +884,13 @@ namespace Plugin.TalroVik.PlatformImplementations
                 case (int)BgateDeviceId.PNP_COMMAND:
                     MPosDebug.WriteLine("ConnectionImplementation onNormalDataQueueUpdateEvent : BgateDeviceId.PNP_COMMAND");
 
-                    _DeviceIdList.Clear();
+                    var deviceIdList = new List<int>();
 
                     foreach (byte each in received.OrderBy(x => x).ToArray())
                     {
-                        _DeviceIdList.Add(each);
+                        deviceIdList.Add(each);
                     }
+                    _DeviceIdList = deviceIdList;
 
                     _DevListUpdateEvent?.Invoke(getAllDeviceId());
                     break;
@@ -1012,7 +1014,6 @@ namespace Plugin.TalroVik.PlatformImplementations
                         if (result == (int)MPosErrorCode.SUCCESS)
                         {
                             await Task.Delay(100);
-                            _ConnectedEvent?.Invoke();
                         }
 
                         continue;
@@ -1114,12 +1115,12 @@ namespace Plugin.TalroVik.PlatformImplementations
                 System.Buffer.BlockCopy(data, 0, result, _DataStored.Length, data.Length);
                 _DataStored = result;
             }
-            else
+            else if (data != null)
             {
                 _DataStored = data;
             }
 
-            MPosDebug.WriteLine("setBufferStored : current buffer size = " + _DataStored.Length.ToString(), _DebugId);
+            MPosDebug.WriteLine("setBufferStored : current buffer size = " + (_DataStored?.Length ?? 0).ToString(), _DebugId);
         }
         public byte[] getBufferStored()
         {

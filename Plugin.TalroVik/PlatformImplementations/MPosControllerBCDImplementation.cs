@@ -55,6 +55,12 @@ namespace Plugin.TalroVik.PlatformImplementations {
             MPosDebug.WriteLine("BCDImplementation openService : ConnectionString = " + _ConnectionString);
             MPosDebug.WriteLine("BCDImplementation openService : CommandMode = " + CommandMode.ToString());
 
+            if (IsOpen == true) {
+                MPosDebug.WriteLine("BCDImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine("BCDImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
             if (_MPosConnection == null) {
                 MPosDebug.WriteLine("BCDImplementation openService : MPosConnectionBuilder.Current.Build failed.");

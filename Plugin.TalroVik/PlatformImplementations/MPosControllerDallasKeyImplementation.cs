@@ -101,6 +101,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"DallasKeyImplementation openService : ConnectionString = {_ConnectionString}");
             MPosDebug.WriteLine($"DallasKeyImplementation openService : CommandMode = {CommandMode}");
 
+            if (IsOpen == true)
+            {
+                MPosDebug.WriteLine($"DallasKeyImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine($"DallasKeyImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
             if (_MPosConnection == null)
             {

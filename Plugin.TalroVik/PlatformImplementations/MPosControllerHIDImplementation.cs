@@ -101,6 +101,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"HIDImplementation openService : ConnectionString = {_ConnectionString}");
             MPosDebug.WriteLine($"HIDImplementation openService : CommandMode = {CommandMode}");
 
+            if (IsOpen == true)
+            {
+                MPosDebug.WriteLine($"HIDImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine($"HIDImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
             if (_MPosConnection == null)
             {

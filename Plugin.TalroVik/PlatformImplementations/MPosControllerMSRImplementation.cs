@@ -57,6 +57,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("MSRImplementation openService : ConnectionString = " + _ConnectionString);
             MPosDebug.WriteLine("MSRImplementation openService : CommandMode = " + CommandMode.ToString());
 
+            if (IsOpen)
+            {
+                MPosDebug.WriteLine("MSRImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine("MSRImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
 
             if (_MPosConnection == null)

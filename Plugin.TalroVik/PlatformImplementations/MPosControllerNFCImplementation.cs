@@ -57,6 +57,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("NFCImplementation openService : ConnectionString = " + _ConnectionString);
             MPosDebug.WriteLine("NFCImplementation openService : CommandMode = " + CommandMode.ToString());
 
+            if (IsOpen)
+            {
+                MPosDebug.WriteLine("NFCImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine("NFCImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
 
             if (_MPosConnection == null)

@@ -53,6 +53,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("RFIDImplementation openService : START");
             MPosDebug.WriteLine("RFIDImplementation openService : ConnectionString = " + _ConnectionString);
             MPosDebug.WriteLine("RFIDImplementation openService : CommandMode = " + CommandMode.ToString());
+            if (IsOpen)
+            {
+                MPosDebug.WriteLine("RFIDImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine("RFIDImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
 
             int ret = 0;

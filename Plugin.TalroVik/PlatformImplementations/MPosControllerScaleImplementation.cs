@@ -52,6 +52,13 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("ScaleImplementation openService : START");
             MPosDebug.WriteLine("ScaleImplementation openService : ConnectionString = " + _ConnectionString);
             MPosDebug.WriteLine("ScaleImplementation openService : CommandMode = " + CommandMode.ToString());
+            if (IsOpen)
+            {
+                MPosDebug.WriteLine("ScaleImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine("ScaleImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
 
             int ret = 0;

@@ -48,6 +48,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"ScannerImplementation openService : START");
             MPosDebug.WriteLine($"ScannerImplementation openService : ConnectionString = {_ConnectionString}");
             MPosDebug.WriteLine($"ScannerImplementation openService : CommandMode = {CommandMode}");
+            if (IsOpen == true)
+            {
+                //already open.
+                MPosDebug.WriteLine($"ScannerImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine($"ScannerImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
             if (_MPosConnection == null)
             {

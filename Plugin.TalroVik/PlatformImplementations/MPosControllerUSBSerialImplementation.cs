@@ -49,6 +49,14 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine($"USBSerialImplementation openService : START");
             MPosDebug.WriteLine($"USBSerialImplementation openService : ConnectionString = {_ConnectionString}");
             MPosDebug.WriteLine($"USBSerialImplementation openService : CommandMode = {CommandMode}");
+            if (IsOpen == true)
+            {
+                //already open.
+                MPosDebug.WriteLine($"USBSerialImplementation openService : MPOS_ALREADY_OPEN");
+                MPosDebug.WriteLine($"USBSerialImplementation openService : END");
+                return MPosResult.MPOS_ALREADY_OPEN;
+            }
+
             _MPosConnection = MPosConnectionBuilderImplementation.Build(InterfaceType, _ConnectionString, (int)CommandMode);
             if (_MPosConnection == null)
             {

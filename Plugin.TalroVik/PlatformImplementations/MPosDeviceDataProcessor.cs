@@ -70,7 +70,10 @@ namespace Plugin.TalroVik.PlatformImplementations
 			{
 				await Task.Delay(10);
 				stopwatch.Stop();
-				positions = MPosByteArrayHelper.searchBytePattern(expectedData, _DataStream.ToArray());
+				lock (_Locker)
+				{
+					positions = MPosByteArrayHelper.searchBytePattern(expectedData, _DataStream.ToArray());
+				}
 
 				if (positions.Count > 0)
 				{

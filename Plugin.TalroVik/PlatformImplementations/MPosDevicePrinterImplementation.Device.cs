@@ -580,7 +580,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 {
                     if (readResult[i] == 0x37)
                     {
-                        if ((i + 1) >= readResult.Length)
+                        if ((i + 3) >= readResult.Length)
                         {
                             break;
                         }
@@ -659,7 +659,10 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("PrinterImplementation checkPrinterStatus : _lastStatus = 0x" + _lastStatus.ToString("X2"));
             MPosDebug.WriteLine("PrinterImplementation checkPrinterStatus : END");
 
-            _statusUpdateEvent?.Invoke(_lastStatus);
+            if (!_AsbEnable)
+            {
+                _statusUpdateEvent?.Invoke(_lastStatus);
+            }
             return _lastStatus;
         }
         public async Task<int> openDrawer(int pinNumber, int onTimePulse, int offTimePulse)

@@ -114,6 +114,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                             {
                                 this.IsOpen = true;
                             }
+                            else
+                            {
+                                this.IsOpen = false;
+                            }
                         }
                         else
                         {

@@ -95,7 +95,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                     MPosDebug.WriteLine("MposLookupImplementation refreshBluetoothDevicesList: rfcommInfoDisp.Id = " + rfcommInfoDisp.Id);
 
-                    BluetoothDevice device = await BluetoothDevice.FromIdAsync(rfcommInfoDisp.Id);
+                    using BluetoothDevice device = await BluetoothDevice.FromIdAsync(rfcommInfoDisp.Id);
 
                     if (device == null)
                     {

@@ -99,7 +99,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                 {
                     if (deviceInfo.Name != String.Empty)
                     {
-                        _resultCollection.Add(new MPosRfcommDevice(deviceInfo));
+                        lock (_resultCollection)
+                        {
+                            _resultCollection.Add(new MPosRfcommDevice(deviceInfo));
+                        }
                         MPosDebug.WriteLine("MposRfcommDeviceWatcher : deviceWatcher.Added, id = " + deviceInfo.Id);
                     }
 
@@ -123,14 +126,17 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 await Task.Factory.StartNew(() => 
                 {
-                    foreach (MPosRfcommDevice rfcommInfoDisp in _resultCollection)
+                    lock (_resultCollection)
                     {
-                        MPosDebug.WriteLine("startDeviceWatcher : deviceWatcher.Removed, rfcommInfoDisp.Id = " + rfcommInfoDisp.Id);
-                        if (rfcommInfoDisp.Id == deviceInfoUpdate.Id)
+                        foreach (MPosRfcommDevice rfcommInfoDisp in _resultCollection)
                         {
-                            MPosDebug.WriteLine("startDeviceWatcher : deviceWatcher.Removed, deviceInfoUpdate.Id = " + deviceInfoUpdate.Id);
-                            _resultCollection.Remove(rfcommInfoDisp);
-                            break;
+                            MPosDebug.WriteLine("startDeviceWatcher : deviceWatcher.Removed, rfcommInfoDisp.Id = " + rfcommInfoDisp.Id);
+                            if (rfcommInfoDisp.Id == deviceInfoUpdate.Id)
+                            {
+                                MPosDebug.WriteLine("startDeviceWatcher : deviceWatcher.Removed, deviceInfoUpdate.Id = " + deviceInfoUpdate.Id);
+                                _resultCollection.Remove(rfcommInfoDisp);
+                                break;
+                            }
                         }
                     }
                 }
@@ -147,7 +153,10 @@ namespace Plugin.TalroVik.PlatformImplementations
                 );
             };
 
-            _resultCollection.Clear();
+            lock (_resultCollection)
+            {
+                _resultCollection.Clear();
+            }
             _deviceWatcher.Start();
 
             MPosDebug.WriteLine("startDeviceWatcher : END");

@@ -117,7 +117,7 @@ namespace Windows.Devices.Bluetooth
         Uncached = 1,
     }
 
-    public sealed class BluetoothDevice
+    public sealed class BluetoothDevice : IDisposable
     {
         internal BluetoothDevice(string name, string macAddress, string serviceHost, string servicePort)
         {
@@ -142,6 +142,13 @@ namespace Windows.Devices.Bluetooth
         internal DeviceInformation Information { get; }
         internal string ServiceHost { get; }
         internal string ServicePort { get; }
+
+        /// <summary>
+        /// No radio handle is held here, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
 
         public static string GetDeviceSelectorFromPairingState(bool pairingState)
         {

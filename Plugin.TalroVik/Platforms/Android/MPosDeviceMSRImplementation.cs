@@ -108,6 +108,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine("MSRImplementation openService : END");
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(enable: true);
                 }
             }
@@ -136,6 +137,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine("MSRImplementation openService : END");
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(enable: true);
                 }
             }
@@ -157,6 +159,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 {
                     enableDataEvent(enable: false);
                     result = ((Com.Bixolon.Mpos.MPosControllerDevices)mPosMSR).CloseService((int)closeTimeout);
+                    IsOpen = isOpen();
                 }
                 else
                 {
@@ -166,6 +169,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             catch (Exception ex)
             {
                 MPosDebug.WriteLine("MSRImplementation CloseService : ex = " + ex.Message);
+                result = MPosResult.MPOS_FAIL;
             }
             MPosDebug.WriteLine("MSRImplementation CloseService : END");
             return (int)result;
@@ -185,9 +189,10 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MPosDeviceMSRImplementation enableDataEvent : START");
                 _dataEventCts = new CancellationTokenSource();
+                CancellationToken token = _dataEventCts.Token;
                 _dataEventTask = Task.Run(() =>
                 {
-                    DataEventTask(_dataEventCts.Token);
+                    return DataEventTask(token);
                 });
             }
         }
@@ -218,7 +223,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("MPosDeviceMSRImplementation CancelDataEventTask : END");
         }
 
-        private async void DataEventTask(CancellationToken token)
+        private async Task DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceMSRImplementation dataEvent : START");
             try
@@ -229,7 +234,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     byte[] result = await getOccuredData();
                     if (result != null)
                     {
-                        dataEvent(result);
+                        dataEvent?.Invoke(result);
                     }
                 }
                 while (!token.IsCancellationRequested);

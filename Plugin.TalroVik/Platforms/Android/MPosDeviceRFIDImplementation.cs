@@ -75,6 +75,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
 
@@ -111,6 +112,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
 
@@ -142,6 +144,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     enableDataEvent(false);
 
                     result = mPosRFID.CloseService((int)closeTimeout);
+                    IsOpen = isOpen();
                 }
                 else
                 {
@@ -152,6 +155,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             catch (Exception e)
             {
                 MPosDebug.WriteLine("RFIDImplementation CloseService : ex = " + e.Message);
+                result = MPosResult.MPOS_FAIL;
             }
 
             MPosDebug.WriteLine("RFIDImplementation CloseService : END");
@@ -177,7 +181,8 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MPosDeviceRFIDImplementation enableDataEvent : START");
                 _dataEventCts = new CancellationTokenSource();
-                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
+                CancellationToken token = _dataEventCts.Token;
+                _dataEventTask = Task.Run(() => DataEventTask(token));
             }
         }
 
@@ -210,7 +215,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("MPosDeviceRFIDImplementation CancelDataEventTask : END");
         }
 
-        async void DataEventTask(CancellationToken token)
+        async Task DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceRFIDImplementation dataEvent : START");
 

@@ -77,6 +77,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
 
@@ -113,6 +114,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
 
@@ -144,6 +146,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     enableDataEvent(false);
 
                     result = mPosScale.CloseService((int)closeTimeout);
+                    IsOpen = isOpen();
                 }
                 else
                 {
@@ -154,6 +157,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             catch (Exception e)
             {
                 MPosDebug.WriteLine("ScaleImplementation CloseService : ex = " + e.Message);
+                result = MPosResult.MPOS_FAIL;
             }
 
             MPosDebug.WriteLine("ScaleImplementation CloseService : END");
@@ -179,7 +183,8 @@ namespace Plugin.TalroVik.PlatformImplementations
             {
                 MPosDebug.WriteLine("MPosDeviceScaleImplementation enableDataEvent : START");
                 _dataEventCts = new CancellationTokenSource();
-                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
+                CancellationToken token = _dataEventCts.Token;
+                _dataEventTask = Task.Run(() => DataEventTask(token));
             }
         }
 
@@ -212,7 +217,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             MPosDebug.WriteLine("MPosDeviceScaleImplementation CancelDataEventTask : END");
         }
 
-        async void DataEventTask(CancellationToken token)
+        async Task DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceScaleImplementation dataEvent : START");
 

@@ -143,6 +143,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if(result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
             }
@@ -181,6 +182,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
             }
@@ -212,6 +214,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     enableDataEvent(false);
 
                     result = mPosScanner.CloseService((int)closeTimeout);
+                    IsOpen = isOpen();
                 }
                 else
                 {
@@ -221,6 +224,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             catch (Exception ex)
             {
                 MPosDebug.WriteLine("ScannerImplementation CloseService : ex = " + ex.Message);
+                result = MPosResult.MPOS_FAIL;
             }
 
             MPosDebug.WriteLine("ScannerImplementation CloseService : END");
@@ -248,8 +252,9 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine("MPosDeviceScannerImplementation enableDataEvent : START");
 
                 _dataEventCts = new CancellationTokenSource();
+                CancellationToken token = _dataEventCts.Token;
 
-                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
+                _dataEventTask = Task.Run(() => DataEventTask(token));
             }
         }
 
@@ -288,7 +293,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// DataEventTask
         /// </summary>
         /// <param name="token"></param>
-        private async void DataEventTask(CancellationToken token)
+        private async Task DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceScannerImplementation dataEvent : START");
 

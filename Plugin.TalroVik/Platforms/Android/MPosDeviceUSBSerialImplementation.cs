@@ -144,6 +144,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
             }
@@ -182,6 +183,7 @@ namespace Plugin.TalroVik.PlatformImplementations
 
                 if (result == 0)
                 {
+                    IsOpen = true;
                     enableDataEvent(true);
                 }
             }
@@ -213,6 +215,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                     enableDataEvent(false);
 
                     result = mPosUSBSerial.CloseService((int)closeTimeout);
+                    IsOpen = isOpen();
                 }
                 else
                 {
@@ -222,6 +225,7 @@ namespace Plugin.TalroVik.PlatformImplementations
             catch (Exception ex)
             {
                 MPosDebug.WriteLine("USBSerialImplementation CloseService : ex = " + ex.Message);
+                result = MPosResult.MPOS_FAIL;
             }
 
             MPosDebug.WriteLine("USBSerialImplementation CloseService : END");
@@ -249,8 +253,9 @@ namespace Plugin.TalroVik.PlatformImplementations
                 MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation enableDataEvent : START");
 
                 _dataEventCts = new CancellationTokenSource();
+                CancellationToken token = _dataEventCts.Token;
 
-                _dataEventTask = Task.Run(() => DataEventTask(_dataEventCts.Token));
+                _dataEventTask = Task.Run(() => DataEventTask(token));
             }
         }
 
@@ -289,7 +294,7 @@ namespace Plugin.TalroVik.PlatformImplementations
         /// DataEventTask
         /// </summary>
         /// <param name="token"></param>
-        private async void DataEventTask(CancellationToken token)
+        private async Task DataEventTask(CancellationToken token)
         {
             MPosDebug.WriteLine("MPosDeviceUSBSerialImplementation dataEvent : START");
 
@@ -474,7 +479,7 @@ namespace Plugin.TalroVik.PlatformImplementations
                 {
                     UsbManager manager = (UsbManager)context.GetSystemService(Android.Content.Context.UsbService);
 
-                    Android.App.PendingIntent permissionIntent = Android.App.PendingIntent.GetBroadcast(context, 0, new Android.Content.Intent("Plugin.BravoRia.ACTION_USB_PERMISSION"), Android.App.PendingIntentFlags.Immutable);
+                    Android.App.PendingIntent permissionIntent = Android.App.PendingIntent.GetBroadcast(context, 0, new Android.Content.Intent("permission").SetPackage(context.PackageName), Android.App.PendingIntentFlags.Mutable);
 
                     if (!manager.HasPermission(device))
                     {
